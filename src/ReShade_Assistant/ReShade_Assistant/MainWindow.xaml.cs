@@ -1,0 +1,399 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Drawing;
+using System.Windows.Media;
+using System.Windows.Media.Animation;
+using System.Windows.Media.Media3D;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Windows.Threading;
+using System.Diagnostics;
+using System.Text.RegularExpressions;
+
+namespace ReShade_Assistant
+{
+    public partial class MainWindow : System.Windows.Window
+    {
+        public float _s00
+        {
+            get { return (float)GetValue(s00); }
+            set { SetValue(s00, (object)value); }
+        }
+        public System.Windows.Media.Color _c00
+        {
+            get { return (System.Windows.Media.Color)GetValue(c00); }
+            set { SetValue(c00, (object)value); }
+        }
+        public System.Windows.Media.Color _c01
+        {
+            get { return (System.Windows.Media.Color)GetValue(c01); }
+            set { SetValue(c01, (object)value); }
+        }
+        public System.Windows.Media.Color _c02
+        {
+            get { return (System.Windows.Media.Color)GetValue(c02); }
+            set { SetValue(c02, (object)value); }
+        }
+        public System.Windows.Media.Color _c03
+        {
+            get { return (System.Windows.Media.Color)GetValue(c03); }
+            set { SetValue(c03, (object)value); }
+        }
+        public System.Windows.Media.Color _c04
+        {
+            get { return (System.Windows.Media.Color)GetValue(c04); }
+            set { SetValue(c04, (object)value); }
+        }
+
+        public MainWindow()
+        {
+            Control.IsTabStopProperty.OverrideMetadata(
+            typeof(Control),
+            new FrameworkPropertyMetadata(false));
+
+            try { using (StreamReader sr = new StreamReader("ReShade Assistant.ini"))
+                {
+                    while (!sr.EndOfStream)
+                    {
+                        // software rendering only (might not be required by user)
+                        if (sr.ReadLine().Contains("SoftRender:true"))
+                            RenderOptions.ProcessRenderMode = System.Windows.Interop.RenderMode.SoftwareOnly;
+                    }
+                }
+            } catch
+            {
+
+            }
+
+            InitializeComponent();
+
+            // start default colors
+            c0R.Value = 219; c0G.Value = 216; c0B.Value = 215; c1R.Value = 227; c1G.Value = 224; c1B.Value = 223;
+            c2R.Value = 64; c2G.Value = 17; c2B.Value = 27; c3R.Value = 215; c3G.Value = 174; c3B.Value = 171;
+            c4R.Value = 188; c4G.Value = 167; c4B.Value = 174;
+
+            stateChanger(states.idle);
+
+            app_profiles.SelectionChanged += new SelectionChangedEventHandler(app_profiles_SelectionChanged);
+            initialize_assistant();
+
+            contextMenuDummy.Visibility = Visibility.Collapsed;
+
+            customizationChange();  // placed ahead of EULA generation, so it does not blur EULA.txt window
+
+            bottomBorder.CornerRadius = new CornerRadius(0);
+            window_border.Padding = new Thickness(0, 0, 0, 0);
+
+            // filler layout if application is launch for the first time
+            if (firstExe && File.Exists("EULA.txt")) 
+            {
+                ColumnDefinition col_0 = new ColumnDefinition(), col_1 = new ColumnDefinition(), col_2 = new ColumnDefinition(), col_3 = new ColumnDefinition(), col_4 = new ColumnDefinition(), col_5 = new ColumnDefinition(), col_6 = new ColumnDefinition();
+                col_0.Width = new GridLength(1.0, GridUnitType.Star); col_1.Width = new GridLength(0.1, GridUnitType.Star); col_2.Width = new GridLength(0.1, GridUnitType.Star);
+                col_3.Width = new GridLength(0.1, GridUnitType.Star); col_4.Width = new GridLength(0.1, GridUnitType.Star); col_5.Width = new GridLength(0.1, GridUnitType.Star);
+                col_6.Width = new GridLength(0.1, GridUnitType.Star);
+
+                dock_focus = 0;
+                dockPosChange(new List<DockPanel> { dock_0, dock_1, dock_2, dock_3, dock_4, dock_5, dock_6 }, dock_focus);
+                MainGrid.ColumnDefinitions.Clear();
+                MainGrid.ColumnDefinitions.Add(col_0); MainGrid.ColumnDefinitions.Add(col_1); MainGrid.ColumnDefinitions.Add(col_2); MainGrid.ColumnDefinitions.Add(col_3); MainGrid.ColumnDefinitions.Add(col_4); MainGrid.ColumnDefinitions.Add(col_5);
+                MainGrid.ColumnDefinitions.Add(col_6);
+
+                Process.Start(".\\EULA.txt"); // display EULA
+            }
+            firstExe = false;
+            dock_toggle(new string[] { "dock_2", "dock_5", "dock_6" }, false);
+
+            if (app_profiles.Items.Count < 2) app_profiles_tutorial.Visibility = Visibility.Visible;
+            else app_profiles_tutorial.Visibility = Visibility.Hidden;
+            if (app_presets.Items.Count < 2 && dock_focus == 4) app_presets_tutorial.Visibility = Visibility.Visible;
+            else app_presets_tutorial.Visibility = Visibility.Hidden;
+
+            // information on currently used ReShade.dll version
+            info_box.Text = "Welcome to the ReShade Assistant" + Environment.NewLine;
+            if (File.Exists("ReShade32.dll"))
+                info_box.Text += "ReShade32.dll Version: " + FileVersionInfo.GetVersionInfo("ReShade32.dll").FileVersion + Environment.NewLine;
+            if (File.Exists("ReShade64.dll"))
+                info_box.Text += "ReShade64.dll Version: " + FileVersionInfo.GetVersionInfo("ReShade64.dll").FileVersion;
+        }
+
+        private void initialize_assistant() // first loading of assistant
+        { 
+            load_app_profiles(); load_app_presets(); 
+        }
+
+        private void load_app_profiles()    // load all app profiles
+        {
+            try { if (Directory.Exists(".\\ReShade\\Profiles\\")) {
+                app_profiles.Items.Clear();
+                foreach (string dir in Directory.EnumerateDirectories(".\\ReShade\\Profiles\\"))
+                {
+                    try { using (StreamReader sr = new StreamReader(dir + "\\Profile.ini", System.Text.Encoding.UTF8))
+                        {         
+                            AppProfile temp = new AppProfile(); int c = 0;
+                            while (!sr.EndOfStream) 
+                            {
+                                string temp_str = sr.ReadLine();
+                                if (temp_str.StartsWith("ProfileName:")) { temp.set_attribute(new string[] { "", temp_str.Substring(12), "", "", "", "" }); c++; }
+                                if (temp_str.StartsWith("ProfileModule:")) { temp.set_attribute(new string[] { "", "", "", temp_str.Substring(14), "", "" }); c++; }
+                                if (temp_str.StartsWith("ProfilePath:")) { temp.set_attribute(new string[] { temp_str.Substring(12), "", "", "", "", "" }); c++; }
+                                if (temp_str.StartsWith("ProfileDll:")) { temp.set_attribute(new string[] { "", "", temp_str.Substring(11), "", "", "" }); c++; }
+                                if (temp_str.StartsWith("ProfilePreset:")) { temp.set_attribute(new string[] { "", "", "", "", temp_str.Substring(14), "" }); c++; }
+                                if (temp_str.StartsWith("ProfileDisplay:")) { temp.set_attribute(new string[] { "", "", "", "", "", temp_str.Substring(15) }); c++; }
+                            }
+                            if(c==6) app_profiles.Items.Add(temp);
+                            
+                        } 
+                    } catch { }
+                }
+            } else Directory.CreateDirectory(".\\ReShade\\Profiles\\"); } catch { }     
+        }
+
+        private void load_app_presets()  // load all app presets
+        {
+            try
+            {
+                using (StreamReader sr = new StreamReader("ReShade Assistant.ini"))
+                {                 
+                    firstExe = sr.ReadLine().Substring(9).CompareTo("true") == 0;
+                    softRender.IsChecked = sr.ReadLine().Substring(11).CompareTo("true") == 0;
+                    navHelp.IsChecked = sr.ReadLine().Substring(15).CompareTo("true") == 0; navHelp_Checked(this, new RoutedEventArgs()); 
+                    navDelaySlider.Value = Math.Max(0, Math.Min(10, double.Parse(sr.ReadLine().Substring(16))));
+                    autoSave.IsChecked = sr.ReadLine().Substring(9).CompareTo("true") == 0;
+                    depth.Value = Math.Max(1, Math.Min(9, double.Parse(sr.ReadLine().Substring(9))));
+                    trans.Value = Math.Max(0, Math.Min(2, double.Parse(sr.ReadLine().Substring(9))));
+                    shadow.Value = Math.Max(0, Math.Min(1, double.Parse(sr.ReadLine().Substring(12))));
+                    backlight.Value = Math.Max(0, Math.Min(1, double.Parse(sr.ReadLine().Substring(12))));
+                    Height = int.Parse(sr.ReadLine().Substring(7)); Width = int.Parse(sr.ReadLine().Substring(6));
+
+                    string temp = sr.ReadLine().Substring(3);
+                    c0R.Value = Convert.ToDouble(temp.Split(' ').GetValue(0).ToString());
+                    c0G.Value = Convert.ToDouble(temp.Split(' ').GetValue(1).ToString());
+                    c0B.Value = Convert.ToDouble(temp.Split(' ').GetValue(2).ToString());
+                    temp = sr.ReadLine().Substring(3);
+                    c1R.Value = Convert.ToDouble(temp.Split(' ').GetValue(0).ToString());
+                    c1G.Value = Convert.ToDouble(temp.Split(' ').GetValue(1).ToString());
+                    c1B.Value = Convert.ToDouble(temp.Split(' ').GetValue(2).ToString());
+                    temp = sr.ReadLine().Substring(3);
+                    c2R.Value = Convert.ToDouble(temp.Split(' ').GetValue(0).ToString());
+                    c2G.Value = Convert.ToDouble(temp.Split(' ').GetValue(1).ToString());
+                    c2B.Value = Convert.ToDouble(temp.Split(' ').GetValue(2).ToString());
+                    temp = sr.ReadLine().Substring(3);
+                    c3R.Value = Convert.ToDouble(temp.Split(' ').GetValue(0).ToString());
+                    c3G.Value = Convert.ToDouble(temp.Split(' ').GetValue(1).ToString());
+                    c3B.Value = Convert.ToDouble(temp.Split(' ').GetValue(2).ToString());
+                    temp = sr.ReadLine().Substring(3);
+                    c4R.Value = Convert.ToDouble(temp.Split(' ').GetValue(0).ToString());
+                    c4G.Value = Convert.ToDouble(temp.Split(' ').GetValue(1).ToString());
+                    c4B.Value = Convert.ToDouble(temp.Split(' ').GetValue(2).ToString());
+                }
+
+                foreach (string dir in System.IO.Directory.EnumerateDirectories(preset_folder_location))
+                {
+                    ListViewItem temp = new ListViewItem();
+                    temp.Content = Path.GetFileName(dir);
+                    app_presets.Items.Add(temp);
+                }
+            }
+            catch
+            {
+                preset_folder_location = Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory) + "\\ReShade\\Presets\\";
+                if (Directory.Exists(".\\ReShade\\Presets\\"))
+                    foreach (string dir in System.IO.Directory.EnumerateDirectories(preset_folder_location))
+                    {
+                        ListViewItem temp = new ListViewItem();
+                        temp.Content = Path.GetFileName(dir);
+                        app_presets.Items.Add(temp);
+                        navHelp_Checked(this, new RoutedEventArgs());  
+                    }
+            }
+        }
+        private void load_shader(string presetName) // load pipeline.cfg from preset
+        {
+            // load pipeline.cfg from preset
+            bool temp_bool = false;
+            dock_6_1.Children.Clear();
+            Pipeline.Items.Clear();
+            try { using (StreamReader sr = new StreamReader(preset_folder_location + presetName+@"\Pipeline.cfg"))
+                {
+                    while (!sr.EndOfStream)
+                    {
+                        CheckBox temp_check = new CheckBox();
+                        temp_check.Content = sr.ReadLine().Replace(" ", "");
+                        temp_check.Content = temp_check.Content.ToString().Split(')').GetValue(0).ToString().Split(',').GetValue(1).ToString() + " - " + temp_check.Content.ToString().Split('(').GetValue(1).ToString().Split(',').GetValue(0).ToString();
+                        Pipeline.Items.Add(temp_check);
+                    }
+                }
+                temp_bool = true;
+            }
+            catch { info_box.Text = "Cannot read from Pipeline.cfg in "+ preset_folder_location + presetName; temp_bool = false; }
+
+            // catch all possible preset-shader-files
+            if (temp_bool) { try
+                {
+                    temp_bool = false;
+                    shaderList.Clear();
+                    foreach (string file in System.IO.Directory.EnumerateFiles(preset_folder_location + presetName,"*.cfg"))
+                        if (file.CompareTo("Pipeline.cfg") != 0)
+                        {
+                            //setup cfg-file reader
+                            StreamReader sr_file = new StreamReader(file);
+                            using (sr_file)
+                            {
+                                // elements all shaders shall always be read from file until EOS
+                                bool initProcessed = false;
+                                string currentFileLine = sr_file.ReadLine();
+
+                                // create common ShaderList template for each shader suite
+                                while (!sr_file.EndOfStream)
+                                {
+                                    if (initProcessed) currentFileLine = sr_file.ReadLine();
+                                    initProcessed = true;
+                                    
+                                    // shader initialization definition
+                                    RegexOptions options = RegexOptions.None;
+                                    Regex regex = new Regex("\\t", options);
+                                    currentFileLine = regex.Replace(currentFileLine, " ");
+                                    regex = new Regex("[ ]{2,}", options);
+                                    currentFileLine = regex.Replace(currentFileLine, " ");
+
+                                    // detect USE_
+                                    if (currentFileLine.StartsWith("#define USE_"))
+                                    {
+                                        string source = Path.GetFileName(file).Split('.').GetValue(0).ToString();
+                                        source = source.Replace("Shaders_by_","");
+                                        string name = currentFileLine.Split(new string[] { "USE_" }, StringSplitOptions.None).GetValue(1).ToString();
+                                        name = name.Split(' ').GetValue(0).ToString();
+                                        string state = currentFileLine.Split(' ').GetValue(2).ToString();
+                                        string source_category = currentFileLine.Split('[').GetValue(1).ToString();
+                                        source_category = source_category.Split(']').GetValue(0).ToString();
+                                        string overview = currentFileLine.Split(new string[] { "//-"}, StringSplitOptions.None).GetValue(1).ToString();
+
+                                        Shader temp = new Shader(source, name, state, source_category, overview);
+                                        
+                                        string temp_tag = name + " Parameters";
+                                        while (!sr_file.EndOfStream)
+                                        {
+                                            currentFileLine = sr_file.ReadLine();
+                                            regex = new Regex("\\t", options);
+                                            currentFileLine = regex.Replace(currentFileLine, " ");
+                                            regex = new Regex("[ ]{2,}", options);
+                                            currentFileLine = regex.Replace(currentFileLine, " ");
+
+                                            if (currentFileLine.StartsWith("#define USE_")) { initProcessed = false; break; }
+                                            if (currentFileLine.StartsWith("//>")) { temp_tag = currentFileLine.Split('>').GetValue(1).ToString(); temp_tag = temp_tag.Split('<').GetValue(0).ToString(); } // subcategory
+                                            if (currentFileLine.StartsWith("#define")) // #define ... // Overview
+                                            {
+                                                string name_var = currentFileLine.Split(' ').GetValue(1).ToString();
+                                                string default_val = currentFileLine.Split(' ').GetValue(2).ToString();
+                                                string max_val = currentFileLine.Split('[').GetValue(1).ToString();
+                                                max_val = max_val.Split(']').GetValue(0).ToString();
+                                                string overview_var = currentFileLine.Split(new string[] { "//-" }, StringSplitOptions.None).GetValue(1).ToString();
+                                                temp.AddVariable(new ShaderVariable(temp_tag, name_var, default_val, max_val, overview_var, default_val));
+                                            }
+                                        }
+                                        shaderList.Add(temp);
+                                    }
+                                }
+                            }
+                        }
+                    temp_bool = true; 
+                } catch (Exception e) { info_box.Text = "Cannot read from *.cfg in " + preset_folder_location + presetName + "due to error: " + e; temp_bool = false; }
+            }
+
+            // build parameters for each shader found in Pipeline.cfg
+            if (temp_bool) { try
+                {
+                    List<string> currentPipeline = new List<string>();
+                    foreach (CheckBox entry in Pipeline.Items.SourceCollection) currentPipeline.Add(entry.Content.ToString());
+                    Pipeline.Items.Clear();
+
+                    // detect asisgned shaders and collect their data
+                    foreach (string currentPipeline_entry in currentPipeline)
+                    {
+                        // interpret data
+                        string currentPipeline_entry_source = currentPipeline_entry.Split(' ').GetValue(0).ToString();
+                        string currentPipeline_entry_name = currentPipeline_entry.Split(' ').GetValue(2).ToString();
+
+                        foreach (Shader shader in shaderList)
+                            if (currentPipeline_entry_source.CompareTo(shader.GetSource()) == 0 && currentPipeline_entry_name.CompareTo(shader.GetSuite()) == 0)
+                            {   // create items accordingly
+
+                                System.Windows.Controls.CheckBox temp_check = new CheckBox();
+                                temp_check.Height = 20; temp_check.Background = MainGrid.Background; 
+                                temp_check.BorderThickness = shader_filter.BorderThickness; temp_check.BorderBrush = MainGrid.Background;
+                                temp_check.Content = shader.GetName() + " - " + shader.GetSuite();
+                                temp_check.Checked += new RoutedEventHandler(shader_Checked);
+                                temp_check.Unchecked += new RoutedEventHandler(shader_Checked);
+                                if(shader.GetState().CompareTo("0") != 0) temp_check.IsChecked = true;
+                                
+                                Pipeline.Items.Add(temp_check);
+                            }
+                    }
+                }
+                catch (Exception e) { info_box.Text = "Cannot complete Pipeline build due to error: " + e; temp_bool = false; }
+            }
+        }
+        private void shader_Checked(object sender, RoutedEventArgs e)
+        {
+            // update shader state
+            try { foreach(Shader shader in shaderList)
+                    if (((CheckBox)sender).Content.ToString().CompareTo(shader.GetName() + " - " + shader.GetSuite())==0)
+                        shader.SetState((((CheckBox)sender).IsChecked == true) ? "1" : "0");
+            } catch { }
+            
+            if (autoSave.IsChecked == true) { state = states.confirm_saveChanges; save_Click(sender, e); }
+        }
+
+        private Microsoft.Win32.OpenFileDialog openFileDialog = new Microsoft.Win32.OpenFileDialog();
+
+        private string preset_folder_location = Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory) + "\\ReShade\\Presets\\";
+
+        private enum states { idle = 0, busy, confirm_saveChanges = 3, confirm_resetChanges = 4, label_anim_busy = 10, label_anim0 = 11, label_anim1 = 12, label_anim2 = 13 }
+        private states state;
+
+        private bool firstExe = true;
+        private Shader globalSettings;
+        private List<Shader> shaderList = new List<Shader>();
+
+        private CheckBox pipeMarked;
+
+        private bool changedPos = false;
+        private AppProfile newAppProfile;
+        private int direction = 0;
+        private int leavePos = 3;
+        private DispatcherTimer navTimer;
+        private bool navSet = false, clickBlock = false, autoFocusBlock = false;
+        private int navDelay = 0;
+        private DockPanel navSource;
+        private ContextMenu contextMenuDummy = new ContextMenu();
+        private int dock_focus = 3;
+        private bool navBlock = true;
+
+        private void softRender_MouseEnter(object sender, MouseEventArgs e) { info_box.Text = "Forces software rendering of the ReShade Assistant (requires restart of the Assistant)"; }
+        private void navHelp_MouseEnter(object sender, MouseEventArgs e) { info_box.Text = "Overlays topic markers to help navigation through the Assistant"; }
+        private void autoSave_MouseEnter(object sender, MouseEventArgs e) { info_box.Text = "Enables automatic save of changes to the currently selected preset configuration"; }
+        private void navTraditional_MouseEnter(object sender, MouseEventArgs e) { info_box.Text = "Allows to navigate to a tab by clicking on it and therefore disables multi-tab usability"; }
+        private void depth_MouseEnter(object sender, MouseEventArgs e) { info_box.Text = "Allows to adjust the depth/blur effect on non-active tabs"; }
+        private void trans_MouseEnter(object sender, MouseEventArgs e) { info_box.Text = "Allows to adjust the transparency effect on non-active tabs"; }
+        private void shadow_MouseEnter(object sender, MouseEventArgs e) { info_box.Text = "Allows to adjust the shadow depth effect on affected UI elements"; }
+        private void backlight_MouseEnter(object sender, MouseEventArgs e) { info_box.Text = "Allows to adjust the transparency of the backlight effect"; }
+        private void profile_add_MouseEnter(object sender, MouseEventArgs e) { info_box.Text = "Press to add a new application profile to the Assistant"; }
+        private void profile_update_MouseEnter(object sender, MouseEventArgs e) { info_box.Text = "Press to update existing application profile and/or restore the active link between ReShade Assistant and the application"; }
+        private void profile_remove_MouseEnter(object sender, MouseEventArgs e) { info_box.Text = "Press to remove the selected application profile"; }
+        private void preset_add_MouseEnter(object sender, MouseEventArgs e) { info_box.Text = "Press to add new configuration preset profile"; }
+        private void preset_update_MouseEnter(object sender, MouseEventArgs e) { info_box.Text = "Press to change the preset name"; }
+        private void preset_remove_MouseEnter(object sender, MouseEventArgs e) { info_box.Text = "Press to delete the selected preset profile"; }
+        private void floater_MouseEnter(object sender, MouseEventArgs e) { info_box.Text = "Press to toggle \"float on top\" feature for the ReShade Assistant"; }
+        private void close_MouseEnter(object sender, MouseEventArgs e) { info_box.Text = "Press to close the ReShade Assistant"; }
+        private void image_border_MouseEnter(object sender, MouseEventArgs e) { info_box.Text = "Press to open the preview window which will render the chosen image."; }
+        private void youtube_border_MouseEnter(object sender, MouseEventArgs e) { info_box.Text = "This feature is currently unavailable"; }
+        private void save_MouseEnter(object sender, MouseEventArgs e) { if (state == states.idle) info_box.Text = "Press to save changes"; else info_box.Text = "Press again to confirm current action"; }
+        private void reset_MouseEnter(object sender, MouseEventArgs e) { if (state == states.idle) info_box.Text = "Press to reset applied changes"; else info_box.Text = "Press to cancel current action"; }
+
+        private Regex YouTubeURLIDRegex = new Regex(@"[\?&]v=(?<v>[^&]+)");
+	}
+}
