@@ -17,16 +17,6 @@ namespace ReShade_Assistant
 {
     public partial class MainWindow : Window
     {
-        private enum states
-        {
-            idle,
-            confirm_saveChanges,
-            confirm_addProfile,
-            confirm_updateProfile,
-            confirm_addPreset,
-            confirm_updatePreset
-        }
-
         private void close_MouseDown(object sender, MouseButtonEventArgs e)
         {
             try { using (StreamWriter outputFile = new StreamWriter("ReShade Assistant.ini", false, Encoding.ASCII)) {

@@ -22,31 +22,7 @@ namespace ReShade_Assistant
     /// </summary>
     public partial class MainWindow : Window
     {
-        #region Fields
-        states state;
-
-        Shader globalSettings;
-
-        //Navigation timer
-        DispatcherTimer navTimer;
-        bool navSet, clickBlock, autoFocusBlock;
-        int navDelay;
-
-        //Source of navigation
-        DockPanel navSource;
-
-        //Default path for presets
-        string preset_folder_location;
-
-        //Dummy to prevent textboxes context menu
-        ContextMenu contextMenuDummy;
-        #endregion Fields
         #region Definitions
-        //Color definition
-        public Color _c00 { get; set; }
-        public Color _c02 { get; set; }
-        public Color _c03 { get; set; }
-
         //Global Settings
         private void loadStatics()
         {
@@ -140,7 +116,20 @@ namespace ReShade_Assistant
                 info_box.Text = globalSettings.GetComment();
 
                 //Fill the global shader
-                dock_2_1.Children.Clear();
+                fillVariables(globalSettings, dock_2_1);
+            }
+            catch (Exception e)
+            {
+                info_box.Text = "Loading global settings failed due to error: " + e;
+            }
+        }
+
+        //Fills a panel with the variables of a shader: a group box per group, a label and a value box per variable
+        private void fillVariables(Shader shader, StackPanel panel)
+        {
+            try
+            {
+                panel.Children.Clear();
                 {
                     //This should fill in the global settings with the following information: 
                     //Description as name of Frame/GroupBox
@@ -155,9 +144,9 @@ namespace ReShade_Assistant
                     col2.Width = new GridLength(0.5, GridUnitType.Star);
                     int row_counter = 0;
                     int col_counter = 0;
-                    foreach (ShaderVariable sv in globalSettings.GetVariables())
+                    foreach (ShaderVariable sv in shader.GetVariables())
                     {
-                        if (col_counter == 0 || tempGroup.Header.ToString().CompareTo(globalSettings.GetVariables()[col_counter].Group) != 0)
+                        if (col_counter == 0 || tempGroup.Header.ToString().CompareTo(shader.GetVariables()[col_counter].Group) != 0)
                         {
                             tempGroup = new GroupBox();
                             tempGroup.Header = sv.Group;
@@ -199,18 +188,7 @@ namespace ReShade_Assistant
                         newVarBoxGridComponent.MouseMove += newVarBoxGridComponent_MouseMove;
                         newVarBoxGridTextBox.MouseMove += newVarBoxGridComponent_MouseMove;
 
-                        string tempInt1 = sv.Value;
-                        string tempInt2 = sv.Default;
-
-                        //Compare value and default without digits, or without letters if the default holds no digits
-                        RegexOptions options = RegexOptions.None;
-                        Regex regex = new Regex("[0-9]", options);
-                        if (!regex.IsMatch(tempInt2))
-                            regex = new Regex("[a-zA-Z]", options);
-                        tempInt1 = regex.Replace(tempInt1, "");
-                        tempInt2 = regex.Replace(tempInt2, "");
-
-                        if (tempInt1.CompareTo(tempInt2) != 0 || sv.Value.Length == 0)
+                        if (differsFromDefault(sv))
                         {
                             newVarBoxGridTextBox.BorderBrush = new SolidColorBrush(_c03);
                         }
@@ -220,8 +198,8 @@ namespace ReShade_Assistant
                         }
 
                         //-Controll naming-
-                        newVarBoxGridComponent.Name = "Label_n_split_" + sv.Name + "_n_split_" + globalSettings.GetSuite() + "_n_split_" + globalSettings.GetName();
-                        newVarBoxGridTextBox.Name = "Box_n_split_" + sv.Name + "_n_split_" + globalSettings.GetSuite() + "_n_split_" + globalSettings.GetName();
+                        newVarBoxGridComponent.Name = "Label_n_split_" + sv.Name + "_n_split_" + shader.GetSuite() + "_n_split_" + shader.GetName();
+                        newVarBoxGridTextBox.Name = "Box_n_split_" + sv.Name + "_n_split_" + shader.GetSuite() + "_n_split_" + shader.GetName();
 
                         //-Default events-
                         newVarBoxGridTextBox.MouseEnter += newVarBoxGridTextBox_MouseEnter;
@@ -248,14 +226,14 @@ namespace ReShade_Assistant
                         tempGroup.Foreground = new SolidColorBrush(_c02);
                         tempGroup.BorderThickness = new Thickness(0, 0, 0, 0);
                         col_counter++;
-                        if (globalSettings.GetVariables().Count > col_counter && tempGroup.Header.ToString().CompareTo(globalSettings.GetVariables()[col_counter].Group) == 0)
+                        if (shader.GetVariables().Count > col_counter && tempGroup.Header.ToString().CompareTo(shader.GetVariables()[col_counter].Group) == 0)
                         {
                             row_counter++;
                             continue;
                         }
                         else
                         {
-                            dock_2_1.Children.Add(tempGroup);
+                            panel.Children.Add(tempGroup);
                             row_counter = 0;
                         }
                     }
@@ -263,15 +241,31 @@ namespace ReShade_Assistant
             }
             catch (Exception e)
             {
-                info_box.Text = "Loading global settings failed due to error: " + e;
+                info_box.Text = "Loading the variables of " + shader.GetName() + " failed due to error: " + e;
             }
+        }
+
+        //Compare value and default without digits, or without letters if the default holds no digits
+        private bool differsFromDefault(ShaderVariable sv)
+        {
+            string tempInt1 = sv.Value;
+            string tempInt2 = sv.Default;
+
+            RegexOptions options = RegexOptions.None;
+            Regex regex = new Regex("[0-9]", options);
+            if (!regex.IsMatch(tempInt2))
+                regex = new Regex("[a-zA-Z]", options);
+            tempInt1 = regex.Replace(tempInt1, "");
+            tempInt2 = regex.Replace(tempInt2, "");
+
+            return tempInt1.CompareTo(tempInt2) != 0 || sv.Value.Length == 0;
         }
 
         //Color configurator
         private void customizationChange()
         {
             //Wait for initialized flag
-            if (state != states.idle)
+            if (IsInitialized)
             {
                 //Sets the opacity to transparent automaticly if opacity is at value zero
                 if (trans.Value == 0)
@@ -430,12 +424,76 @@ namespace ReShade_Assistant
                 info_box.Text = "Press confirm to accept the defined preset name";
             }
         }
+
+        //Finds the variable of a value box or label by its name: <Box|Label>_n_split_<variable>_n_split_<suite>_n_split_<shader>
+        private ShaderVariable findVariable(string controlName)
+        {
+            string[] names = controlName.Split(new string[] { "_n_split_" }, StringSplitOptions.None);
+            foreach (Shader shader in shaderList.Concat(new Shader[] { globalSettings }))
+            {
+                if (shader != null && shader.GetSuite().CompareTo(names[2]) == 0 && shader.GetName().CompareTo(names[3]) == 0)
+                    return shader.GetVariables().Find(sv => sv.Name.CompareTo(names[1]) == 0);
+            }
+            return null;
+        }
+
+        //Writes the edited value into its variable
+        private void newVarBoxGridTextBox_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            TextBox box = (TextBox)sender;
+            ShaderVariable sv = findVariable(box.Name);
+            if (sv == null)
+                return;
+
+            sv.Value = box.Text;
+            box.BorderBrush = new SolidColorBrush(differsFromDefault(sv) ? _c03 : _c02);
+
+            if (autoSave.IsChecked == true) { state = states.confirm_saveChanges; save_Click(sender, e); }
+        }
+
+        //Shows comment and range of the variable
+        private void newVarBoxGridTextBox_MouseEnter(object sender, MouseEventArgs e)
+        {
+            ShaderVariable sv = findVariable(((FrameworkElement)sender).Name);
+            if (sv != null)
+                info_box.Text = sv.Comment + " [" + sv.Range + "]";
+        }
+
+        private void newVarBoxGridLabel_MouseEnter(object sender, MouseEventArgs e)
+        {
+            newVarBoxGridTextBox_MouseEnter(sender, e);
+        }
+
+        //Right click restores the default value
+        private void newVarBoxGridTextBox_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            ShaderVariable sv = findVariable(((TextBox)sender).Name);
+            if (sv != null)
+                ((TextBox)sender).Text = sv.Default;
+        }
+
+        private void newVarBoxGridTextBox_SelectionChanged(object sender, RoutedEventArgs e)
+        {
+        }
+
+        private void newVarBoxGridTextBox_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+        }
+
+        private void newVarBoxGridTextBox_PreviewMouseRightButtonUp(object sender, MouseButtonEventArgs e)
+        {
+        }
+
+        private void newVarBoxGridTextBox_PreviewKeyDown(object sender, KeyEventArgs e)
+        {
+        }
+
+        private void newVarBoxGridComponent_MouseMove(object sender, MouseEventArgs e)
+        {
+        }
         #endregion Events
 
         #region Testing
-        //Column of the dock in focus
-        int dock_focus;
-
         //Executes interactive panel switching, puts panels in/out of focus 
         //and changes navigation links
         private void dockPosChange(List<DockPanel> dockList, int posChange)
@@ -708,8 +766,6 @@ namespace ReShade_Assistant
             }
         }
 
-
-        bool navBlock;
         //Keyboard event for special keys
         private void Global_KeyDown(object sender, KeyEventArgs e)
         {
@@ -774,6 +830,9 @@ namespace ReShade_Assistant
             else
                 navTimer.Interval = new System.TimeSpan(0, 0, 0, 0, 10 * navDelay);
 
+            //Click navigation => no navigation on hover
+            if (navTraditional.IsChecked == true) return;
+
             //if disabled delay => instant
             if (navDelay == 0) navigation();
             //else => start processtime
@@ -784,7 +843,6 @@ namespace ReShade_Assistant
         private void Global_MouseMove(object sender, MouseEventArgs e)
         {
             navBlock = true;
-            info_box.Text = Mouse.GetPosition(this).Y.ToString();
         }
         #endregion Testing
     }

@@ -388,6 +388,7 @@ new FrameworkPropertyMetadata(Color.FromArgb(255, 215, 214, 211)));
                                                         }
                                                         else
                                                         {
+                                                            limitBroken = true;
                                                             break;
                                                         }
                                                     }

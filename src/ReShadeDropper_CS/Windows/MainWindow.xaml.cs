@@ -702,6 +702,10 @@ namespace ReShade_Assistant
             _s00 = Convert.ToSingle(shadow.Value.ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             customizationChange();
         }
+        private void navDelaySlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            navDelay = Convert.ToInt32(e.NewValue);
+        }
 
         private void cube_border_MouseEnter(object sender, MouseEventArgs e)
         {
@@ -846,6 +850,21 @@ namespace ReShade_Assistant
                 {
                     label_6.Opacity = 1.0d;
                 }
+            }
+        }
+        private void dock_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            if (navTraditional.IsChecked == true)
+            {
+                navSource = sender as DockPanel;
+                navigation();
+            }
+        }
+        private void navHelp_Checked(object sender, RoutedEventArgs e)
+        {
+            foreach (Label label in new Label[] { label_0, label_1, label_2, label_3, label_4, label_5, label_6 })
+            {
+                label.Opacity = navHelp.IsChecked == true ? 1.0d : 0.0d;
             }
         }
 

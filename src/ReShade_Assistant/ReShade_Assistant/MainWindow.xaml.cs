@@ -18,6 +18,19 @@ namespace ReShade_Assistant
 {
     public partial class MainWindow : System.Windows.Window
     {
+        public static readonly DependencyProperty s00 = DependencyProperty.Register("_s00", typeof(float), typeof(MainWindow),
+new FrameworkPropertyMetadata(0.5f));
+        public static readonly DependencyProperty c00 = DependencyProperty.Register("_c00", typeof(System.Windows.Media.Color), typeof(MainWindow),
+new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(219, 216, 215)));
+        public static readonly DependencyProperty c01 = DependencyProperty.Register("_c01", typeof(System.Windows.Media.Color), typeof(MainWindow),
+new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(227, 224, 223)));
+        public static readonly DependencyProperty c02 = DependencyProperty.Register("_c02", typeof(System.Windows.Media.Color), typeof(MainWindow),
+new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(64, 17, 27)));
+        public static readonly DependencyProperty c03 = DependencyProperty.Register("_c03", typeof(System.Windows.Media.Color), typeof(MainWindow),
+new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(215, 174, 171)));
+        public static readonly DependencyProperty c04 = DependencyProperty.Register("_c04", typeof(System.Windows.Media.Color), typeof(MainWindow),
+new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(188, 167, 174)));
+
         public float _s00
         {
             get { return (float)GetValue(s00); }
@@ -347,12 +360,122 @@ namespace ReShade_Assistant
             
             if (autoSave.IsChecked == true) { state = states.confirm_saveChanges; save_Click(sender, e); }
         }
+        private void Pipeline_SelectionChanged(object sender, SelectionChangedEventArgs e) // show the variables of the selected shader
+        {
+            if (Pipeline.SelectedItem == null) return;
+            foreach (Shader shader in shaderList)
+                if (((CheckBox)Pipeline.SelectedItem).Content.ToString().CompareTo(shader.GetName() + " - " + shader.GetSuite()) == 0)
+                    fillVariables(shader, dock_6_1);
+            dock_toggle(new string[] { "dock_6" }, true);
+        }
+        private void shader_filter_TextChanged(object sender, TextChangedEventArgs e) // show only the shaders that contain the filter
+        {
+            foreach (CheckBox entry in Pipeline.Items)
+                entry.Visibility = entry.Content.ToString().Contains(shader_filter.Text) ? Visibility.Visible : Visibility.Collapsed;
+        }
+
+        private void app_profiles_SelectionChanged(object sender, SelectionChangedEventArgs e) // load globals and preset of the selected profile
+        {
+            loadStatics();
+            if (app_profiles.SelectedItem != null)
+                foreach (ListViewItem preset in app_presets.Items)
+                    if (preset.Content.ToString().CompareTo(((AppProfile)app_profiles.SelectedItem).get_attribute()[4]) == 0) app_presets.SelectedItem = preset;
+            dock_toggle(new string[] { "dock_2" }, true);
+        }
+        private void profile_add_Click(object sender, RoutedEventArgs e)
+        {
+            openFileDialog.Filter = "Application (*.exe)|*.exe";
+            openFileDialog.FileName = "";
+            if (openFileDialog.ShowDialog() != true) return;
+
+            string exe = openFileDialog.FileName, name = Path.GetFileNameWithoutExtension(exe), dll = "ReShade64.dll", preset = "Default";
+            try { using (BinaryReader br = new BinaryReader(File.OpenRead(exe)))
+                {   // PE header: machine field 0x14c is a 32-bit application
+                    br.BaseStream.Seek(0x3C, SeekOrigin.Begin); br.BaseStream.Seek(br.ReadInt32() + 4, SeekOrigin.Begin);
+                    if (br.ReadUInt16() == 0x14c) dll = "ReShade32.dll";
+                }
+            } catch (Exception f) { info_box.Text = "Could not read the application " + exe + " due to the following error: " + f.Message; return; }
+            if (app_presets.SelectedItem != null) preset = (app_presets.SelectedItem as ListViewItem).Content.ToString();
+
+            newAppProfile = new AppProfile();
+            newAppProfile.set_attribute(new string[] { exe, name, Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory) + "\\" + dll, "", preset, name });
+            app_profiles.SelectedItem = null;
+            d3d9.IsChecked = true;
+            profile_confirm(states.confirm_addProfile);
+        }
+        private void profile_update_Click(object sender, RoutedEventArgs e)
+        {
+            if (app_profiles.SelectedItem == null || ((AppProfile)app_profiles.SelectedItem).get_attribute()[1].CompareTo("Default") == 0)
+            { info_box.Text = "Please select an application profile other than Default to update"; return; }
+
+            newAppProfile = (AppProfile)app_profiles.SelectedItem;
+            string module = newAppProfile.get_attribute()[3];
+            d3d8.IsChecked = module == "d3d8.dll"; d3d9.IsChecked = module == "d3d9.dll"; d3d11.IsChecked = module == "d3d11.dll"; dxgi.IsChecked = module == "dxgi.dll"; opengl.IsChecked = module == "opengl32.dll";
+            profile_confirm(states.confirm_updateProfile);
+        }
+        private void profile_confirm(states newState) // show the modules and wait for confirm or cancel
+        {
+            d3d8.Visibility = Visibility.Visible; d3d9.Visibility = Visibility.Visible; d3d11.Visibility = Visibility.Visible;
+            dxgi.Visibility = Visibility.Visible; opengl.Visibility = Visibility.Visible;
+            save.Content = "⛔ Confirm ⛔"; reset.Content = "Cancel";
+            dock_toggle(null, false); dock_toggle(new string[] { "dock_3" }, true);
+            stateChanger(newState);
+            info_box.Text = "Choose the module that the application loads, then press confirm";
+        }
+        private void profile_remove_Click(object sender, RoutedEventArgs e)
+        {
+            if (app_profiles.SelectedItem == null || ((AppProfile)app_profiles.SelectedItem).get_attribute()[1].CompareTo("Default") == 0)
+            { info_box.Text = "Please select an application profile other than Default to remove"; return; }
+
+            AppProfile profile = (AppProfile)app_profiles.SelectedItem;
+            try { Directory.Delete(@".\ReShade\Profiles\" + profile.get_attribute()[1], true); }
+            catch (Exception f) { info_box.Text = "Application profile removal failed due to the following error: " + f.Message; return; }
+            app_profiles.Items.Remove(profile);
+            info_box.Text = "Removed application profile \"" + profile.get_attribute()[5] + "\"";
+        }
+
+        private void app_presets_SelectionChanged(object sender, SelectionChangedEventArgs e) // load the selected preset
+        {
+            if (app_presets.SelectedItem == null) return;
+            load_shader((app_presets.SelectedItem as ListViewItem).Content.ToString());
+            dock_toggle(new string[] { "dock_5" }, true);
+        }
+        private void preset_add_Click(object sender, RoutedEventArgs e)
+        {
+            preset_confirm(states.confirm_addPreset, "Preset Name");
+        }
+        private void preset_update_Click(object sender, RoutedEventArgs e)
+        {
+            if (app_presets.SelectedItem == null || (app_presets.SelectedItem as ListViewItem).Content.ToString().CompareTo("Default") == 0)
+            { info_box.Text = "Please select a preset other than Default to rename"; return; }
+
+            preset_confirm(states.confirm_updatePreset, (app_presets.SelectedItem as ListViewItem).Content.ToString());
+        }
+        private void preset_confirm(states newState, string presetName) // show the preset name box and wait for confirm or cancel
+        {
+            stateChanger(newState);
+            preset_box.Visibility = Visibility.Visible; preset_box.Text = presetName;
+            save.Content = "⛔ Confirm ⛔"; reset.Content = "Cancel";
+            dock_toggle(null, false); dock_toggle(new string[] { "dock_4" }, true);
+        }
+        private void preset_remove_Click(object sender, RoutedEventArgs e)
+        {
+            if (app_presets.SelectedItem == null || (app_presets.SelectedItem as ListViewItem).Content.ToString().CompareTo("Default") == 0)
+            { info_box.Text = "Please select a preset other than Default to delete"; return; }
+
+            string presetName = (app_presets.SelectedItem as ListViewItem).Content.ToString();
+            try { Directory.Delete(preset_folder_location + presetName, true); }
+            catch (Exception f) { info_box.Text = "Preset deletion failed due to the following error: " + f.Message; return; }
+            app_presets.Items.Remove(app_presets.SelectedItem);
+            Pipeline.Items.Clear(); dock_6_1.Children.Clear();
+            info_box.Text = "Deleted preset " + presetName;
+        }
 
         private Microsoft.Win32.OpenFileDialog openFileDialog = new Microsoft.Win32.OpenFileDialog();
 
         private string preset_folder_location = Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory) + "\\ReShade\\Presets\\";
 
-        private enum states { idle = 0, busy, confirm_saveChanges = 3, confirm_resetChanges = 4, label_anim_busy = 10, label_anim0 = 11, label_anim1 = 12, label_anim2 = 13 }
+        private enum states { idle = 0, busy, confirm_saveChanges = 3, confirm_resetChanges = 4, confirm_addProfile, confirm_updateProfile, confirm_addPreset, confirm_updatePreset, label_anim_busy = 10, label_anim0 = 11, label_anim1 = 12, label_anim2 = 13 }
         private states state;
 
         private bool firstExe = true;
