@@ -49,11 +49,12 @@ namespace ReShade_Assistant
                 }
                 else
                 {
-                    image.Source = new BitmapImage(new Uri(source.Replace("\\\\", "\\")));
+                    string file = source.Replace("\\\\", "\\");
+                    image.Source = new BitmapImage(new Uri(file));
                     image.Width = width;
                     image.Height = height;
                     image.Visibility = Visibility.Visible;
-                    debug.Content = System.IO.Path.GetFileName(source.Replace("\\\\", "\\"));
+                    debug.Content = System.IO.Path.GetFileName(file);
                 }
             });
         }
