@@ -68,6 +68,7 @@ namespace ReShade_Assistant
 
                     //Set the group to a standard value
                     string group = globalGroup + " Parameters";
+                    globalPreset = "";
 
                     while (!globalfile.EndOfStream)
                     {
@@ -85,6 +86,10 @@ namespace ReShade_Assistant
                             //String = description
                             group = line.Split('>').GetValue(1).ToString().Split('<').GetValue(0).ToString();
                         }
+
+                        //Keep the preset of the profile
+                        if (line.StartsWith("#define RESHADE_PRESET"))
+                            globalPreset = line.Split(' ').GetValue(2).ToString();
 
                         //Only checks for preprocessor definitions that are mutable
                         if (line.StartsWith("#define") && !line.StartsWith("#define RESHADE_PRESET"))
@@ -444,6 +449,13 @@ namespace ReShade_Assistant
             ShaderVariable sv = findVariable(box.Name);
             if (sv == null)
                 return;
+
+            //An empty value or one with a space would not read back: mark it and keep the last value
+            if (box.Text.Length == 0 || box.Text.Any(char.IsWhiteSpace))
+            {
+                box.BorderBrush = new SolidColorBrush(_c03);
+                return;
+            }
 
             sv.Value = box.Text;
             box.BorderBrush = new SolidColorBrush(differsFromDefault(sv) ? _c03 : _c02);

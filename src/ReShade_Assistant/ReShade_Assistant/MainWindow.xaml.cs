@@ -339,9 +339,9 @@ new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(188, 167, 174))
                                 temp_check.Height = 20; temp_check.Background = MainGrid.Background; 
                                 temp_check.BorderThickness = shader_filter.BorderThickness; temp_check.BorderBrush = MainGrid.Background;
                                 temp_check.Content = shader.GetName() + " - " + shader.GetSuite();
+                                if(shader.GetState().CompareTo("0") != 0) temp_check.IsChecked = true;
                                 temp_check.Checked += new RoutedEventHandler(shader_Checked);
                                 temp_check.Unchecked += new RoutedEventHandler(shader_Checked);
-                                if(shader.GetState().CompareTo("0") != 0) temp_check.IsChecked = true;
                                 
                                 Pipeline.Items.Add(temp_check);
                             }
@@ -349,6 +349,7 @@ new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(188, 167, 174))
                 }
                 catch (Exception e) { info_box.Text = "Cannot complete Pipeline build due to error: " + e; temp_bool = false; }
             }
+            shader_filter_TextChanged(this, null); // keep the filter on the new list
         }
         private void shader_Checked(object sender, RoutedEventArgs e)
         {
@@ -379,7 +380,7 @@ new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(188, 167, 174))
             loadStatics();
             if (app_profiles.SelectedItem != null)
                 foreach (ListViewItem preset in app_presets.Items)
-                    if (preset.Content.ToString().CompareTo(((AppProfile)app_profiles.SelectedItem).get_attribute()[4]) == 0) app_presets.SelectedItem = preset;
+                    if (preset.Content.ToString().CompareTo(globalPreset) == 0) app_presets.SelectedItem = preset;
             dock_toggle(new string[] { "dock_2" }, true);
         }
         private void profile_add_Click(object sender, RoutedEventArgs e)
@@ -480,6 +481,7 @@ new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(188, 167, 174))
 
         private bool firstExe = true;
         private Shader globalSettings;
+        private string globalPreset = ""; // RESHADE_PRESET of the profile's Global.cfg
         private List<Shader> shaderList = new List<Shader>();
 
         private CheckBox pipeMarked;
