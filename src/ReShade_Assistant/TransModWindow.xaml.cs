@@ -372,7 +372,7 @@ new FrameworkPropertyMetadata(Color.FromArgb(255, 215, 214, 211)));
                                                 value_i += v;
 
                                                 // check if shader is range shader / if shader value is slider range
-                                                if (fwLine.Split(' ').GetValue(3).ToString().Contains(':'))
+                                                if (fwLine.Split(' ').Length > 3 && fwLine.Split(' ').GetValue(3).ToString().Contains(':'))
                                                 {
                                                     // check if limits in edited section are kept
                                                     string left = fwLine.Split('[').GetValue(1).ToString().Split(':').GetValue(0).ToString();
@@ -405,7 +405,11 @@ new FrameworkPropertyMetadata(Color.FromArgb(255, 215, 214, 211)));
 
                                                     if (correct > 0)
                                                     {
-                                                        for (int i = 1; i < correct; i++)
+                                                        if (!v.Contains('.'))
+                                                        {
+                                                            value_i += ".";     // append the floating point
+                                                        }
+                                                        for (int i = 0; i < correct; i++)
                                                         {
                                                             value_i += "0";     // append additional 0s
                                                         }

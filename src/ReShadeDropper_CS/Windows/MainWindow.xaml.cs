@@ -132,6 +132,16 @@ namespace ReShade_Assistant
                     }
                 }
             }
+            else
+            {
+                foreach (DockPanel dock in new DockPanel[] { dock_0, dock_1, dock_2, dock_3, dock_4, dock_5, dock_6 })
+                {
+                    foreach (FrameworkElement item in dock.Children.OfType<FrameworkElement>())
+                    {
+                        item.Visibility = Visibility.Visible;
+                    }
+                }
+            }
         }
         private void navigation()
         {

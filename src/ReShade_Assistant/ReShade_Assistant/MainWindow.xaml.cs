@@ -180,7 +180,7 @@ new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(188, 167, 174))
                     trans.Value = Math.Max(0, Math.Min(2, double.Parse(sr.ReadLine().Substring(9))));
                     shadow.Value = Math.Max(0, Math.Min(1, double.Parse(sr.ReadLine().Substring(12))));
                     backlight.Value = Math.Max(0, Math.Min(1, double.Parse(sr.ReadLine().Substring(12))));
-                    Height = int.Parse(sr.ReadLine().Substring(7)); Width = int.Parse(sr.ReadLine().Substring(6));
+                    Height = double.Parse(sr.ReadLine().Substring(7)); Width = double.Parse(sr.ReadLine().Substring(6));
 
                     string temp = sr.ReadLine().Substring(3);
                     c0R.Value = Convert.ToDouble(temp.Split(' ').GetValue(0).ToString());
