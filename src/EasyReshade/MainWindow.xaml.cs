@@ -38,7 +38,7 @@ namespace ReShade_Assistant
                     outputFile.WriteLine("c4:" + Convert.ToInt32(c4R.Value) + " " + Convert.ToInt32(c4G.Value) + " " + Convert.ToInt32(c4B.Value));
                 }
             }
-            catch { }
+            catch (Exception e1) { MessageBox.Show("The settings could not be saved to ReShade Assistant.ini due to the following error: " + e1.Message); }
             Application.Current.Shutdown();
         }
 
@@ -66,7 +66,7 @@ namespace ReShade_Assistant
                 dxgi.Visibility = System.Windows.Visibility.Hidden; opengl.Visibility = System.Windows.Visibility.Hidden; dock_toggle(null, true);
                 save.Content = "Save"; reset.Content = "Reset";
                 try {
-                    string a = "opengl32.dll";
+                    string a = "opengl32.dll", linkError = "";
                     if (d3d8.IsChecked == true) { a = "d3d8.dll"; } else if (d3d9.IsChecked == true) { a = "d3d9.dll"; } else if (d3d11.IsChecked == true) { a = "d3d11.dll"; } else if (dxgi.IsChecked == true) { a = "dxgi.dll"; }
                     string m = Path.Combine(Path.GetDirectoryName(newAppProfile.get_attribute()[0]), newAppProfile.get_attribute()[3]); if (File.Exists(m)) { File.Delete(m); }
                     m = Path.Combine(Path.GetDirectoryName(newAppProfile.get_attribute()[0]), a); File.Copy(newAppProfile.get_attribute()[2], m, true);
@@ -75,8 +75,8 @@ namespace ReShade_Assistant
                         string destination_File = "\"" + Path.GetDirectoryName(newAppProfile.get_attribute()[0]) + "\\ReShade.fx\"", source_File = "\"" + Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory) + "\\ReShade.fx\"", symLink = "mklink " + destination_File + " " + source_File;
                         action.Arguments = "/c " + symLink; action.Verb = "runas";
                         if (File.Exists(Path.GetDirectoryName(newAppProfile.get_attribute()[0]) + "\\ReShade.fx")) { File.Delete(Path.GetDirectoryName(newAppProfile.get_attribute()[0]) + "\\ReShade.fx"); }
-                        try { Process.Start(action); } catch (Exception) { } //There is no direct way to check if the link was actually created
-                    } catch (Exception e1) { info_box.Text = e1.Message; }
+                        try { Process.Start(action); } catch (Exception e0) { linkError = " but ReShade.fx could not be linked due to the following error: " + e0.Message; } //There is no direct way to check if the link was actually created
+                    } catch (Exception e1) { linkError = " but ReShade.fx could not be linked due to the following error: " + e1.Message; }
                     newAppProfile.set_attribute(new string[] { "", "", "", a, "", "" });
                     m = newAppProfile.get_attribute()[1]; Directory.CreateDirectory(@".\ReShade\Profiles\" + m);
                     using (StreamWriter outputFile = new StreamWriter(@".\ReShade\Profiles\" + m + "\\Profile.ini", false, Encoding.UTF8)) {
@@ -89,10 +89,10 @@ namespace ReShade_Assistant
                     } File.Copy(@".\ReShade\Profiles\Default\Global.cfg", @".\ReShade\Profiles\" + m + "\\Global.cfg", true);
                     if (state == states.confirm_addProfile) {
                         app_profiles.Items.Add(newAppProfile); app_profiles.SelectedItem = newAppProfile;
-                        info_box.Text = "Created application profile \"" + newAppProfile.get_attribute()[5] + "\" successfully in \"" + @".\ReShade\Profiles\" + m + "\\\"";
+                        info_box.Text = "Created application profile \"" + newAppProfile.get_attribute()[5] + "\" successfully in \"" + @".\ReShade\Profiles\" + m + "\\\"" + linkError;
                         if (app_presets.Items.Count > 0) { app_presets.SelectedIndex = 0; }
-                    } else { info_box.Text = "Updated application profile \"" + newAppProfile.get_attribute()[5] + "\" successfully in \"" + @".\ReShade\Profiles\" + m + "\\\""; } ;
-                } catch (IOException e2) { if (state == states.confirm_addProfile) { info_box.Text = "Application profile creation failed due to the following error: " + e2.Message; } else { info_box.Text = "Application profile update failed due to the following error: " + e2.Message; } }
+                    } else { info_box.Text = "Updated application profile \"" + newAppProfile.get_attribute()[5] + "\" successfully in \"" + @".\ReShade\Profiles\" + m + "\\\"" + linkError; } ;
+                } catch (Exception e2) { if (state == states.confirm_addProfile) { info_box.Text = "Application profile creation failed due to the following error: " + e2.Message; } else { info_box.Text = "Application profile update failed due to the following error: " + e2.Message; } }
                 stateChanger(states.idle); return;
             }
             else if (state == states.confirm_addPreset || state == states.confirm_updatePreset)

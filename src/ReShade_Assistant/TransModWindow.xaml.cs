@@ -163,8 +163,8 @@ new FrameworkPropertyMetadata(Color.FromArgb(255, 215, 214, 211)));
                     transMeta.outFileName = System.IO.Path.GetFileName(of.FileName);
                     transMeta.tempFullPath = System.IO.Path.GetDirectoryName(of.FileName) + "\\TransMod.temp";
                     transMeta.tempFileName = "TransMod.temp";
-                    transMeta.bakFullPath = System.IO.Path.GetDirectoryName(of.FileName) + "\\" + transMeta.outFileName.Split('.').GetValue(0) + ".bak"; ;
-                    transMeta.bakFileName = transMeta.outFileName.Split('.').GetValue(0) + ".bak";
+                    transMeta.bakFullPath = System.IO.Path.GetDirectoryName(of.FileName) + "\\" + System.IO.Path.GetFileNameWithoutExtension(of.FileName) + ".bak"; ;
+                    transMeta.bakFileName = System.IO.Path.GetFileNameWithoutExtension(of.FileName) + ".bak";
 
                     lOutputFile.Text = transMeta.outFileName.ToString() + " ✓";
                     lOutputFile.TextDecorations = System.Windows.TextDecorations.Underline;
@@ -206,7 +206,7 @@ new FrameworkPropertyMetadata(Color.FromArgb(255, 215, 214, 211)));
                         // Clean up stuff
                         System.IO.File.Delete(transMeta.tempFullPath);
                     }
-                    catch (IOException exp)
+                    catch (Exception exp)
                     {
                         lStatus.Text = "Status: Transfer Failed due to \"" + exp.Message + "\" Please Try Again!";
                         statusText = lStatus.Text;
@@ -306,6 +306,7 @@ new FrameworkPropertyMetadata(Color.FromArgb(255, 215, 214, 211)));
 
                         if (fwLine.StartsWith("#define"))
                         {
+                            fwLine = Regex.Replace(Regex.Replace(fwLine, @"\t", " "), @"[ ]{2,}", " ");     // same spacing as the input lines
                             lStatus.Text = fwLine.Split(' ').GetValue(1).ToString();
 
                             using (StreamReader fr_i = new StreamReader(transMeta.inFullPath))     // read input from there for new variables

@@ -634,7 +634,8 @@ namespace ReShade_Assistant
                     if (openFileDialog.ShowDialog() == true)
                     {
                         string source = openFileDialog.FileName;
-                        var sourceSize = System.Drawing.Image.FromFile(source).Size;
+                        System.Drawing.Size sourceSize;
+                        using (var sourceImage = System.Drawing.Image.FromFile(source)) { sourceSize = sourceImage.Size; }
                         source = source.Replace("\\", "\\\\");
                         
                         PreviewWindow preview = new PreviewWindow(_c00, _c02, _c03);

@@ -250,7 +250,7 @@ new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(188, 167, 174))
                     temp_bool = false;
                     shaderList.Clear();
                     foreach (string file in System.IO.Directory.EnumerateFiles(preset_folder_location + presetName,"*.cfg"))
-                        if (file.CompareTo("Pipeline.cfg") != 0)
+                        if (Path.GetFileName(file).CompareTo("Pipeline.cfg") != 0)
                         {
                             //setup cfg-file reader
                             StreamReader sr_file = new StreamReader(file);
