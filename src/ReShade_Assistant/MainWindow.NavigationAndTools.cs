@@ -599,8 +599,8 @@ namespace ReShade_Assistant
                     int br = _c00.R;
                     int bg = _c00.G;
                     int bb = _c00.B;
-                    int cubeWidth = Convert.ToInt32(cube_box.Text.Split('x').GetValue(0).ToString());
-                    int cubeHeight = Convert.ToInt32(cube_box.Text.Split('x').GetValue(1).ToString());
+                    int cubeWidth = Convert.ToInt32(cube_box.Text.Split('x')[0]);
+                    int cubeHeight = Convert.ToInt32(cube_box.Text.Split('x')[1]);
 
                     Task.Delay(0).ContinueWith(_ => preview.initEx(cubeWidth, cubeHeight, 1, 0, "", fr, fg, fb, br, bg, bb));
                 }

@@ -183,25 +183,25 @@ new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(188, 167, 174))
                     Height = double.Parse(sr.ReadLine().Substring(7)); Width = double.Parse(sr.ReadLine().Substring(6));
 
                     string temp = sr.ReadLine().Substring(3);
-                    c0R.Value = Convert.ToDouble(temp.Split(' ').GetValue(0).ToString());
-                    c0G.Value = Convert.ToDouble(temp.Split(' ').GetValue(1).ToString());
-                    c0B.Value = Convert.ToDouble(temp.Split(' ').GetValue(2).ToString());
+                    c0R.Value = Convert.ToDouble(temp.Split(' ')[0]);
+                    c0G.Value = Convert.ToDouble(temp.Split(' ')[1]);
+                    c0B.Value = Convert.ToDouble(temp.Split(' ')[2]);
                     temp = sr.ReadLine().Substring(3);
-                    c1R.Value = Convert.ToDouble(temp.Split(' ').GetValue(0).ToString());
-                    c1G.Value = Convert.ToDouble(temp.Split(' ').GetValue(1).ToString());
-                    c1B.Value = Convert.ToDouble(temp.Split(' ').GetValue(2).ToString());
+                    c1R.Value = Convert.ToDouble(temp.Split(' ')[0]);
+                    c1G.Value = Convert.ToDouble(temp.Split(' ')[1]);
+                    c1B.Value = Convert.ToDouble(temp.Split(' ')[2]);
                     temp = sr.ReadLine().Substring(3);
-                    c2R.Value = Convert.ToDouble(temp.Split(' ').GetValue(0).ToString());
-                    c2G.Value = Convert.ToDouble(temp.Split(' ').GetValue(1).ToString());
-                    c2B.Value = Convert.ToDouble(temp.Split(' ').GetValue(2).ToString());
+                    c2R.Value = Convert.ToDouble(temp.Split(' ')[0]);
+                    c2G.Value = Convert.ToDouble(temp.Split(' ')[1]);
+                    c2B.Value = Convert.ToDouble(temp.Split(' ')[2]);
                     temp = sr.ReadLine().Substring(3);
-                    c3R.Value = Convert.ToDouble(temp.Split(' ').GetValue(0).ToString());
-                    c3G.Value = Convert.ToDouble(temp.Split(' ').GetValue(1).ToString());
-                    c3B.Value = Convert.ToDouble(temp.Split(' ').GetValue(2).ToString());
+                    c3R.Value = Convert.ToDouble(temp.Split(' ')[0]);
+                    c3G.Value = Convert.ToDouble(temp.Split(' ')[1]);
+                    c3B.Value = Convert.ToDouble(temp.Split(' ')[2]);
                     temp = sr.ReadLine().Substring(3);
-                    c4R.Value = Convert.ToDouble(temp.Split(' ').GetValue(0).ToString());
-                    c4G.Value = Convert.ToDouble(temp.Split(' ').GetValue(1).ToString());
-                    c4B.Value = Convert.ToDouble(temp.Split(' ').GetValue(2).ToString());
+                    c4R.Value = Convert.ToDouble(temp.Split(' ')[0]);
+                    c4G.Value = Convert.ToDouble(temp.Split(' ')[1]);
+                    c4B.Value = Convert.ToDouble(temp.Split(' ')[2]);
                 }
 
                 foreach (string dir in System.IO.Directory.EnumerateDirectories(preset_folder_location))
@@ -236,7 +236,7 @@ new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(188, 167, 174))
                     {
                         CheckBox temp_check = new CheckBox();
                         temp_check.Content = sr.ReadLine().Replace(" ", "");
-                        temp_check.Content = temp_check.Content.ToString().Split(')').GetValue(0).ToString().Split(',').GetValue(1).ToString() + " - " + temp_check.Content.ToString().Split('(').GetValue(1).ToString().Split(',').GetValue(0).ToString();
+                        temp_check.Content = temp_check.Content.ToString().Split(')')[0].Split(',')[1] + " - " + temp_check.Content.ToString().Split('(')[1].Split(',')[0];
                         Pipeline.Items.Add(temp_check);
                     }
                 }
@@ -276,14 +276,14 @@ new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(188, 167, 174))
                                     // detect USE_
                                     if (currentFileLine.StartsWith("#define USE_"))
                                     {
-                                        string source = Path.GetFileName(file).Split('.').GetValue(0).ToString();
+                                        string source = Path.GetFileName(file).Split('.')[0];
                                         source = source.Replace("Shaders_by_","");
-                                        string name = currentFileLine.Split(new string[] { "USE_" }, StringSplitOptions.None).GetValue(1).ToString();
-                                        name = name.Split(' ').GetValue(0).ToString();
-                                        string state = currentFileLine.Split(' ').GetValue(2).ToString();
-                                        string source_category = currentFileLine.Split('[').GetValue(1).ToString();
-                                        source_category = source_category.Split(']').GetValue(0).ToString();
-                                        string overview = currentFileLine.Split(new string[] { "//-"}, StringSplitOptions.None).GetValue(1).ToString();
+                                        string name = currentFileLine.Split(new string[] { "USE_" }, StringSplitOptions.None)[1];
+                                        name = name.Split(' ')[0];
+                                        string state = currentFileLine.Split(' ')[2];
+                                        string source_category = currentFileLine.Split('[')[1];
+                                        source_category = source_category.Split(']')[0];
+                                        string overview = currentFileLine.Split(new string[] { "//-"}, StringSplitOptions.None)[1];
 
                                         Shader temp = new Shader(source, name, state, source_category, overview);
                                         
@@ -297,14 +297,14 @@ new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(188, 167, 174))
                                             currentFileLine = regex.Replace(currentFileLine, " ");
 
                                             if (currentFileLine.StartsWith("#define USE_")) { initProcessed = false; break; }
-                                            if (currentFileLine.StartsWith("//>")) { temp_tag = currentFileLine.Split('>').GetValue(1).ToString(); temp_tag = temp_tag.Split('<').GetValue(0).ToString(); } // subcategory
+                                            if (currentFileLine.StartsWith("//>")) { temp_tag = currentFileLine.Split('>')[1]; temp_tag = temp_tag.Split('<')[0]; } // subcategory
                                             if (currentFileLine.StartsWith("#define")) // #define ... // Overview
                                             {
-                                                string name_var = currentFileLine.Split(' ').GetValue(1).ToString();
-                                                string default_val = currentFileLine.Split(' ').GetValue(2).ToString();
-                                                string max_val = currentFileLine.Split('[').GetValue(1).ToString();
-                                                max_val = max_val.Split(']').GetValue(0).ToString();
-                                                string overview_var = currentFileLine.Split(new string[] { "//-" }, StringSplitOptions.None).GetValue(1).ToString();
+                                                string name_var = currentFileLine.Split(' ')[1];
+                                                string default_val = currentFileLine.Split(' ')[2];
+                                                string max_val = currentFileLine.Split('[')[1];
+                                                max_val = max_val.Split(']')[0];
+                                                string overview_var = currentFileLine.Split(new string[] { "//-" }, StringSplitOptions.None)[1];
                                                 temp.AddVariable(new ShaderVariable(temp_tag, name_var, default_val, max_val, overview_var, default_val));
                                             }
                                         }
@@ -328,8 +328,8 @@ new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(188, 167, 174))
                     foreach (string currentPipeline_entry in currentPipeline)
                     {
                         // interpret data
-                        string currentPipeline_entry_source = currentPipeline_entry.Split(' ').GetValue(0).ToString();
-                        string currentPipeline_entry_name = currentPipeline_entry.Split(' ').GetValue(2).ToString();
+                        string currentPipeline_entry_source = currentPipeline_entry.Split(' ')[0];
+                        string currentPipeline_entry_name = currentPipeline_entry.Split(' ')[2];
 
                         foreach (Shader shader in shaderList)
                             if (currentPipeline_entry_source.CompareTo(shader.GetSource()) == 0 && currentPipeline_entry_name.CompareTo(shader.GetSuite()) == 0)

@@ -152,8 +152,8 @@ namespace ReShade_Assistant
                         while (iterator.MoveNext())
                         {
                             string sourceVar2 = "";
-                            string currentShader = (iterator.Current as CheckBox).Content.ToString().Replace(" - ", ":").Split(':').GetValue(0).ToString();
-                            string currentSuite = (iterator.Current as CheckBox).Content.ToString().Replace(" - ", ":").Split(':').GetValue(1).ToString();
+                            string currentShader = (iterator.Current as CheckBox).Content.ToString().Replace(" - ", ":").Split(':')[0];
+                            string currentSuite = (iterator.Current as CheckBox).Content.ToString().Replace(" - ", ":").Split(':')[1];
                             foreach (Shader testShader in shaderList)
                             { if (testShader.GetName().CompareTo(currentShader) == 0 && testShader.GetSuite().CompareTo(currentSuite) == 0)
                                 { sourceVar2 = testShader.GetSource(); break; } }

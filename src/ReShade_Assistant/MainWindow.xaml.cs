@@ -84,27 +84,27 @@ namespace ReShade_Assistant
                         if (line.StartsWith(@"//>"))
                         {
                             //String = description
-                            group = line.Split('>').GetValue(1).ToString().Split('<').GetValue(0).ToString();
+                            group = line.Split('>')[1].Split('<')[0];
                         }
 
                         //Keep the preset of the profile
                         if (line.StartsWith("#define RESHADE_PRESET"))
-                            globalPreset = line.Split(' ').GetValue(2).ToString();
+                            globalPreset = line.Split(' ')[2];
 
                         //Only checks for preprocessor definitions that are mutable
                         if (line.StartsWith("#define") && !line.StartsWith("#define RESHADE_PRESET"))
                         {
                             //Save define name
-                            string Name = line.Split(' ').GetValue(1).ToString();
+                            string Name = line.Split(' ')[1];
 
                             //Save default value
-                            string Value = line.Split(' ').GetValue(2).ToString();
+                            string Value = line.Split(' ')[2];
 
                             //Save the distribution [minimum - maximum]
-                            string Distr = line.Split('[').GetValue(1).ToString().Split(']').GetValue(0).ToString();
+                            string Distr = line.Split('[')[1].Split(']')[0];
 
                             //Save the comment following "//-"
-                            string Comment = line.Split(new string[] { @"//-" }, StringSplitOptions.None).GetValue(1).ToString();
+                            string Comment = line.Split(new string[] { @"//-" }, StringSplitOptions.None)[1];
 
                             //Add declared ShaderVariable to ShaderVariables
                             gs.AddVariable(new ShaderVariable(@group, Name, Value, Distr, Comment, Value));

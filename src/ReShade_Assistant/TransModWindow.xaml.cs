@@ -307,7 +307,7 @@ new FrameworkPropertyMetadata(Color.FromArgb(255, 215, 214, 211)));
                         if (fwLine.StartsWith("#define"))
                         {
                             fwLine = Regex.Replace(Regex.Replace(fwLine, @"\t", " "), @"[ ]{2,}", " ");     // same spacing as the input lines
-                            lStatus.Text = fwLine.Split(' ').GetValue(1).ToString();
+                            lStatus.Text = fwLine.Split(' ')[1];
 
                             using (StreamReader fr_i = new StreamReader(transMeta.inFullPath))     // read input from there for new variables
                             {
@@ -325,11 +325,11 @@ new FrameworkPropertyMetadata(Color.FromArgb(255, 215, 214, 211)));
                                         regex = new Regex(@"[ ]{2,}", options);
                                         fr_iLine = regex.Replace(fr_iLine, " ");
 
-                                        string define_i = fr_iLine.Split(' ').GetValue(1).ToString();
+                                        string define_i = fr_iLine.Split(' ')[1];
 
-                                        if (define_i.CompareTo(fwLine.Split(' ').GetValue(1).ToString()) == 0)    // value contains input defines shader value
+                                        if (define_i.CompareTo(fwLine.Split(' ')[1]) == 0)    // value contains input defines shader value
                                         {
-                                            string value_i = fr_iLine.Split(' ').GetValue(2).ToString();
+                                            string value_i = fr_iLine.Split(' ')[2];
 
                                             value_i.Replace(" ", "");
 
@@ -341,13 +341,13 @@ new FrameworkPropertyMetadata(Color.FromArgb(255, 215, 214, 211)));
                                                 && fr_iLine.Contains(")")
                                                 && value_i.Contains(","))
                                             {
-                                                value_i = value_i.Split('(').GetValue(0).ToString()
+                                                value_i = value_i.Split('(')[0]
                                                     + "("
-                                                     + fr_iLine.Split('(').GetValue(1).ToString().Split(')').GetValue(0).ToString().Replace(" ", "")
+                                                     + fr_iLine.Split('(')[1].Split(')')[0].Replace(" ", "")
                                                     + ")";
-                                                string x = value_i.Split('(').GetValue(1).ToString();
+                                                string x = value_i.Split('(')[1];
 
-                                                x = x.Split(')').GetValue(0).ToString();
+                                                x = x.Split(')')[0];
                                                 sa = x.Split(',');
                                             }
                                             else
@@ -373,11 +373,11 @@ new FrameworkPropertyMetadata(Color.FromArgb(255, 215, 214, 211)));
                                                 value_i += v;
 
                                                 // check if shader is range shader / if shader value is slider range
-                                                if (fwLine.Split(' ').Length > 3 && fwLine.Split(' ').GetValue(3).ToString().Contains(':'))
+                                                if (fwLine.Split(' ').Length > 3 && fwLine.Split(' ')[3].Contains(':'))
                                                 {
                                                     // check if limits in edited section are kept
-                                                    string left = fwLine.Split('[').GetValue(1).ToString().Split(':').GetValue(0).ToString();
-                                                    string right = fwLine.Split(']').GetValue(0).ToString().Split(':').GetValue(1).ToString();
+                                                    string left = fwLine.Split('[')[1].Split(':')[0];
+                                                    string right = fwLine.Split(']')[0].Split(':')[1];
 
                                                     float f;
                                                     if (float.TryParse(v, System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out f))      // check if it's a numeric value
@@ -400,8 +400,8 @@ new FrameworkPropertyMetadata(Color.FromArgb(255, 215, 214, 211)));
                                                     }
 
                                                     // correct extended digits
-                                                    int rightExtLen = right.Contains('.') == true ? right.Split('.').GetValue(1).ToString().Length : 0; // get count of digits after floating point
-                                                    int actExtLen = v.Contains('.') == true ? v.Split('.').GetValue(1).ToString().Length : 0;  // get count of digits after floating point
+                                                    int rightExtLen = right.Contains('.') == true ? right.Split('.')[1].Length : 0; // get count of digits after floating point
+                                                    int actExtLen = v.Contains('.') == true ? v.Split('.')[1].Length : 0;  // get count of digits after floating point
                                                     int correct = rightExtLen - actExtLen;
 
                                                     if (correct > 0)
@@ -440,15 +440,15 @@ new FrameworkPropertyMetadata(Color.FromArgb(255, 215, 214, 211)));
                                                 break;  // Check next match
                                             }
 
-                                            appendix = fwLine.Split('/').GetValue(0).ToString();
-                                            fwLine = fwLine.Replace(appendix, "#define " + appendix.Split(' ').GetValue(1).ToString() + " " + value_i + " ");
+                                            appendix = fwLine.Split('/')[0];
+                                            fwLine = fwLine.Replace(appendix, "#define " + appendix.Split(' ')[1] + " " + value_i + " ");
                                             fw.WriteLine(fwLine);
 
                                             noMatch = false;
 
                                             transMeta.matchCount++;
 
-                                            if (fr_iLine.Split(' ').GetValue(1).ToString().StartsWith("USE_"))
+                                            if (fr_iLine.Split(' ')[1].StartsWith("USE_"))
                                             {
                                                 transMeta.shaderCount++;
                                             }
