@@ -227,7 +227,7 @@ new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(188, 167, 174))
         private void load_shader(string presetName) // load pipeline.cfg from preset
         {
             // load pipeline.cfg from preset
-            bool temp_bool = false;
+            bool loaded = false;
             dock_6_1.Children.Clear();
             Pipeline.Items.Clear();
             try { using (StreamReader sr = new StreamReader(preset_folder_location + presetName+@"\Pipeline.cfg"))
@@ -240,14 +240,14 @@ new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(188, 167, 174))
                         Pipeline.Items.Add(temp_check);
                     }
                 }
-                temp_bool = true;
+                loaded = true;
             }
-            catch { info_box.Text = "Cannot read from Pipeline.cfg in "+ preset_folder_location + presetName; temp_bool = false; }
+            catch { info_box.Text = "Cannot read from Pipeline.cfg in "+ preset_folder_location + presetName; loaded = false; }
 
             // catch all possible preset-shader-files
-            if (temp_bool) { try
+            if (loaded) { try
                 {
-                    temp_bool = false;
+                    loaded = false;
                     shaderList.Clear();
                     foreach (string file in System.IO.Directory.EnumerateFiles(preset_folder_location + presetName,"*.cfg"))
                         if (Path.GetFileName(file).CompareTo("Pipeline.cfg") != 0)
@@ -276,16 +276,16 @@ new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(188, 167, 174))
                                     // detect USE_
                                     if (currentFileLine.StartsWith("#define USE_"))
                                     {
-                                        string source = Path.GetFileName(file).Split('.')[0];
-                                        source = source.Replace("Shaders_by_","");
+                                        string suite = Path.GetFileName(file).Split('.')[0];
+                                        suite = suite.Replace("Shaders_by_","");
                                         string name = currentFileLine.Split(new string[] { "USE_" }, StringSplitOptions.None)[1];
                                         name = name.Split(' ')[0];
                                         string state = currentFileLine.Split(' ')[2];
-                                        string source_category = currentFileLine.Split('[')[1];
-                                        source_category = source_category.Split(']')[0];
+                                        string source = currentFileLine.Split('[')[1];
+                                        source = source.Split(']')[0];
                                         string overview = currentFileLine.Split(new string[] { "//-"}, StringSplitOptions.None)[1];
 
-                                        Shader temp = new Shader(source, name, state, source_category, overview);
+                                        Shader temp = new Shader(suite, name, state, source, overview);
                                         
                                         string temp_tag = name + " Parameters";
                                         while (!sr_file.EndOfStream)
@@ -302,10 +302,10 @@ new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(188, 167, 174))
                                             {
                                                 string name_var = currentFileLine.Split(' ')[1];
                                                 string default_val = currentFileLine.Split(' ')[2];
-                                                string max_val = currentFileLine.Split('[')[1];
-                                                max_val = max_val.Split(']')[0];
+                                                string range_val = currentFileLine.Split('[')[1];
+                                                range_val = range_val.Split(']')[0];
                                                 string overview_var = currentFileLine.Split(new string[] { "//-" }, StringSplitOptions.None)[1];
-                                                temp.AddVariable(new ShaderVariable(temp_tag, name_var, default_val, max_val, overview_var, default_val));
+                                                temp.AddVariable(new ShaderVariable(temp_tag, name_var, default_val, range_val, overview_var, default_val));
                                             }
                                         }
                                         shaderList.Add(temp);
@@ -313,12 +313,12 @@ new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(188, 167, 174))
                                 }
                             }
                         }
-                    temp_bool = true; 
-                } catch (Exception e) { info_box.Text = "Cannot read from *.cfg in " + preset_folder_location + presetName + "due to error: " + e; temp_bool = false; }
+                    loaded = true; 
+                } catch (Exception e) { info_box.Text = "Cannot read from *.cfg in " + preset_folder_location + presetName + "due to error: " + e; loaded = false; }
             }
 
             // build parameters for each shader found in Pipeline.cfg
-            if (temp_bool) { try
+            if (loaded) { try
                 {
                     List<string> currentPipeline = new List<string>();
                     foreach (CheckBox entry in Pipeline.Items.SourceCollection) currentPipeline.Add(entry.Content.ToString());
@@ -329,10 +329,10 @@ new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(188, 167, 174))
                     {
                         // interpret data
                         string currentPipeline_entry_source = currentPipeline_entry.Split(' ')[0];
-                        string currentPipeline_entry_name = currentPipeline_entry.Split(' ')[2];
+                        string currentPipeline_entry_suite = currentPipeline_entry.Split(' ')[2];
 
                         foreach (Shader shader in shaderList)
-                            if (currentPipeline_entry_source.CompareTo(shader.GetSource()) == 0 && currentPipeline_entry_name.CompareTo(shader.GetSuite()) == 0)
+                            if (currentPipeline_entry_source.CompareTo(shader.GetSource()) == 0 && currentPipeline_entry_suite.CompareTo(shader.GetSuite()) == 0)
                             {   // create items accordingly
 
                                 System.Windows.Controls.CheckBox temp_check = new CheckBox();
@@ -347,7 +347,7 @@ new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(188, 167, 174))
                             }
                     }
                 }
-                catch (Exception e) { info_box.Text = "Cannot complete Pipeline build due to error: " + e; temp_bool = false; }
+                catch (Exception e) { info_box.Text = "Cannot complete Pipeline build due to error: " + e; loaded = false; }
             }
             shader_filter_TextChanged(this, null); // keep the filter on the new list
         }

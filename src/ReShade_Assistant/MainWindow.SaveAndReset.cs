@@ -66,10 +66,10 @@ namespace ReShade_Assistant
                 dxgi.Visibility = System.Windows.Visibility.Hidden; opengl.Visibility = System.Windows.Visibility.Hidden; dock_toggle(null, true);
                 save.Content = "Save"; reset.Content = "Reset";
                 try {
-                    string a = "opengl32.dll", linkError = "";
-                    if (d3d8.IsChecked == true) { a = "d3d8.dll"; } else if (d3d9.IsChecked == true) { a = "d3d9.dll"; } else if (d3d11.IsChecked == true) { a = "d3d11.dll"; } else if (dxgi.IsChecked == true) { a = "dxgi.dll"; }
+                    string module = "opengl32.dll", linkError = "";
+                    if (d3d8.IsChecked == true) { module = "d3d8.dll"; } else if (d3d9.IsChecked == true) { module = "d3d9.dll"; } else if (d3d11.IsChecked == true) { module = "d3d11.dll"; } else if (dxgi.IsChecked == true) { module = "dxgi.dll"; }
                     string m = Path.Combine(Path.GetDirectoryName(newAppProfile.get_attribute()[0]), newAppProfile.get_attribute()[3]); if (File.Exists(m)) { File.Delete(m); }
-                    m = Path.Combine(Path.GetDirectoryName(newAppProfile.get_attribute()[0]), a); File.Copy(newAppProfile.get_attribute()[2], m, true);
+                    m = Path.Combine(Path.GetDirectoryName(newAppProfile.get_attribute()[0]), module); File.Copy(newAppProfile.get_attribute()[2], m, true);
                     try { //Try to have admin privileges to make a symlink due to certain apps being unable to find files in symlinks without privileges
                         ProcessStartInfo action = new ProcessStartInfo(); action.UseShellExecute = true; action.WindowStyle = ProcessWindowStyle.Hidden; action.FileName = "cmd";
                         string destination_File = "\"" + Path.GetDirectoryName(newAppProfile.get_attribute()[0]) + "\\ReShade.fx\"", source_File = "\"" + Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory) + "\\ReShade.fx\"", symLink = "mklink " + destination_File + " " + source_File;
@@ -77,7 +77,7 @@ namespace ReShade_Assistant
                         if (File.Exists(Path.GetDirectoryName(newAppProfile.get_attribute()[0]) + "\\ReShade.fx")) { File.Delete(Path.GetDirectoryName(newAppProfile.get_attribute()[0]) + "\\ReShade.fx"); }
                         try { Process.Start(action); } catch (Exception e0) { linkError = " but ReShade.fx could not be linked due to the following error: " + e0.Message; } //There is no direct way to check if the link was actually created
                     } catch (Exception e1) { linkError = " but ReShade.fx could not be linked due to the following error: " + e1.Message; }
-                    newAppProfile.set_attribute(new string[] { "", "", "", a, "", "" });
+                    newAppProfile.set_attribute(new string[] { "", "", "", module, "", "" });
                     m = newAppProfile.get_attribute()[1]; Directory.CreateDirectory(@".\ReShade\Profiles\" + m);
                     using (StreamWriter outputFile = new StreamWriter(@".\ReShade\Profiles\" + m + "\\Profile.ini", false, Encoding.UTF8)) {
                         outputFile.WriteLine("ProfileName:" + m);
@@ -148,18 +148,18 @@ namespace ReShade_Assistant
                     if (globalSettings != null) { write_to_global(); }
                     var iterator = Pipeline.Items.SourceCollection.GetEnumerator();
                     using (StringWriter PipeOut = new StringWriter()) { //Pipeline
-                        string sourceVar1 = "";
+                        string lastSource = "";
                         while (iterator.MoveNext())
                         {
-                            string sourceVar2 = "";
+                            string shaderSource = "";
                             string currentShader = (iterator.Current as CheckBox).Content.ToString().Replace(" - ", ":").Split(':')[0];
                             string currentSuite = (iterator.Current as CheckBox).Content.ToString().Replace(" - ", ":").Split(':')[1];
                             foreach (Shader testShader in shaderList)
                             { if (testShader.GetName().CompareTo(currentShader) == 0 && testShader.GetSuite().CompareTo(currentSuite) == 0)
-                                { sourceVar2 = testShader.GetSource(); break; } }
-                            if (sourceVar2.Length > 0 && sourceVar1 != sourceVar2)
-                            { PipeOut.WriteLine("#include EFFECT(" + currentSuite + ", " + sourceVar2 + ")"); }
-                            sourceVar1 = sourceVar2;
+                                { shaderSource = testShader.GetSource(); break; } }
+                            if (shaderSource.Length > 0 && lastSource != shaderSource)
+                            { PipeOut.WriteLine("#include EFFECT(" + currentSuite + ", " + shaderSource + ")"); }
+                            lastSource = shaderSource;
                         }
                         if (File.ReadAllText(presetLocation + "\\Pipeline.cfg", Encoding.ASCII).CompareTo(PipeOut.ToString()) != 0) { File.WriteAllText(presetLocation + "\\Pipeline.cfg", PipeOut.ToString(), Encoding.ASCII); }
                     } //Pipeline
@@ -174,9 +174,9 @@ namespace ReShade_Assistant
                             shaderWriteOut.WriteLine("///**" + testName + "**///");
                             shaderWriteOut.WriteLine("//--" + perpendicularLine + "--////");
                             shaderWriteOut.WriteLine("#define USE_" + testName + " " + s.GetState() + " //[" + s.GetSource() + "] //-" + s.GetComment());
-                            string std_group = ""; foreach (ShaderVariable ci in s.GetVariables())
-                            { if (ci.Group.CompareTo(std_group) != 0) { shaderWriteOut.WriteLine(); shaderWriteOut.WriteLine("//>" + ci.Group + "<\\\\"); std_group = ci.Group; }
-                                shaderWriteOut.WriteLine("#define " + ci.Name + " " + ci.Value + " //[" + ci.Range + "] //-" + ci.Comment); }
+                            string std_group = ""; foreach (ShaderVariable sv in s.GetVariables())
+                            { if (sv.Group.CompareTo(std_group) != 0) { shaderWriteOut.WriteLine(); shaderWriteOut.WriteLine("//>" + sv.Group + "<\\\\"); std_group = sv.Group; }
+                                shaderWriteOut.WriteLine("#define " + sv.Name + " " + sv.Value + " //[" + sv.Range + "] //-" + sv.Comment); }
                             shaderWriteOut.WriteLine(); addToWrite = shaderWriteOut.ToString();
                         }
                         if (testSuite == suiteNow) { currentSource += addToWrite; }
@@ -203,11 +203,11 @@ namespace ReShade_Assistant
                 globalWriteOut.WriteLine("//--" + perpendicularLine + "--////");
                 globalWriteOut.WriteLine("#define RESHADE_PRESET " + selectedPreset);
                 string std_group = ""; 
-                foreach (ShaderVariable ci in globalSettings.GetVariables())
+                foreach (ShaderVariable sv in globalSettings.GetVariables())
                 {
-                    if (ci.Group.CompareTo(std_group) != 0)
-                    { globalWriteOut.WriteLine(); globalWriteOut.WriteLine("//>" + ci.Group + "<\\\\"); std_group = ci.Group; }
-                    globalWriteOut.WriteLine("#define " + ci.Name + " " + ci.Value + " //[" + ci.Range + "] //-" + ci.Comment);
+                    if (sv.Group.CompareTo(std_group) != 0)
+                    { globalWriteOut.WriteLine(); globalWriteOut.WriteLine("//>" + sv.Group + "<\\\\"); std_group = sv.Group; }
+                    globalWriteOut.WriteLine("#define " + sv.Name + " " + sv.Value + " //[" + sv.Range + "] //-" + sv.Comment);
                 }
                 globalWriteOut.WriteLine();
                 globalWriteOut.ToString();

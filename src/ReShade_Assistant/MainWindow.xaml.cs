@@ -142,32 +142,32 @@ namespace ReShade_Assistant
                     tempGroup.Header = "";
 
                     //Label <Left Colomn> TextBox <Right Colomn> - Darkened rows
-                    Grid dock2grid = new Grid();
+                    Grid group_grid = new Grid();
                     ColumnDefinition col = new ColumnDefinition();
                     ColumnDefinition col2 = new ColumnDefinition();
                     col.Width = new GridLength(1.0, GridUnitType.Star);
                     col2.Width = new GridLength(0.5, GridUnitType.Star);
                     int row_counter = 0;
-                    int col_counter = 0;
+                    int var_counter = 0;
                     foreach (ShaderVariable sv in shader.GetVariables())
                     {
-                        if (col_counter == 0 || tempGroup.Header.ToString().CompareTo(shader.GetVariables()[col_counter].Group) != 0)
+                        if (var_counter == 0 || tempGroup.Header.ToString().CompareTo(shader.GetVariables()[var_counter].Group) != 0)
                         {
                             tempGroup = new GroupBox();
                             tempGroup.Header = sv.Group;
                             tempGroup.Padding = new Thickness(0, 3, 0, 0);
-                            dock2grid = new Grid();
+                            group_grid = new Grid();
                             col = new ColumnDefinition();
                             col2 = new ColumnDefinition();
                             col.Width = new GridLength(1.0, GridUnitType.Star);
                             col2.Width = new GridLength(0.5, GridUnitType.Star);
-                            dock2grid.ColumnDefinitions.Add(col);
-                            dock2grid.ColumnDefinitions.Add(col2);
+                            group_grid.ColumnDefinitions.Add(col);
+                            group_grid.ColumnDefinitions.Add(col2);
                         }
 
                         RowDefinition r2 = new RowDefinition();
                         r2.Height = new GridLength(1.0, GridUnitType.Star);
-                        dock2grid.RowDefinitions.Add(r2);
+                        group_grid.RowDefinitions.Add(r2);
 
                         TextBlock newVarBoxGridComponent = new TextBlock();
                         TextBox newVarBoxGridTextBox = new TextBox();
@@ -220,18 +220,18 @@ namespace ReShade_Assistant
 
 
                         //Load Variables to Grid
-                        dock2grid.Children.Add(newVarBoxGridComponent);
-                        dock2grid.Children.Add(newVarBoxGridTextBox);
+                        group_grid.Children.Add(newVarBoxGridComponent);
+                        group_grid.Children.Add(newVarBoxGridTextBox);
                         newVarBoxGridComponent.SetValue(Grid.ColumnProperty, 0);
                         newVarBoxGridComponent.SetValue(Grid.RowProperty, row_counter);
                         newVarBoxGridTextBox.SetValue(Grid.ColumnProperty, 1);
                         newVarBoxGridTextBox.SetValue(Grid.RowProperty, row_counter);
 
-                        tempGroup.Content = dock2grid;
+                        tempGroup.Content = group_grid;
                         tempGroup.Foreground = new SolidColorBrush(_c02);
                         tempGroup.BorderThickness = new Thickness(0, 0, 0, 0);
-                        col_counter++;
-                        if (shader.GetVariables().Count > col_counter && tempGroup.Header.ToString().CompareTo(shader.GetVariables()[col_counter].Group) == 0)
+                        var_counter++;
+                        if (shader.GetVariables().Count > var_counter && tempGroup.Header.ToString().CompareTo(shader.GetVariables()[var_counter].Group) == 0)
                         {
                             row_counter++;
                             continue;
@@ -253,17 +253,17 @@ namespace ReShade_Assistant
         //Compare value and default without digits, or without letters if the default holds no digits
         private bool differsFromDefault(ShaderVariable sv)
         {
-            string tempInt1 = sv.Value;
-            string tempInt2 = sv.Default;
+            string value = sv.Value;
+            string defaultValue = sv.Default;
 
             RegexOptions options = RegexOptions.None;
             Regex regex = new Regex("[0-9]", options);
-            if (!regex.IsMatch(tempInt2))
+            if (!regex.IsMatch(defaultValue))
                 regex = new Regex("[a-zA-Z]", options);
-            tempInt1 = regex.Replace(tempInt1, "");
-            tempInt2 = regex.Replace(tempInt2, "");
+            value = regex.Replace(value, "");
+            defaultValue = regex.Replace(defaultValue, "");
 
-            return tempInt1.CompareTo(tempInt2) != 0 || sv.Value.Length == 0;
+            return value.CompareTo(defaultValue) != 0 || sv.Value.Length == 0;
         }
 
         //Color configurator

@@ -333,9 +333,9 @@ new FrameworkPropertyMetadata(Color.FromArgb(255, 215, 214, 211)));
 
                                             value_i.Replace(" ", "");
 
-                                            string[] sa;
+                                            string[] values;
                                             int len, srclen;
-                                            string appendix;
+                                            string definition;
 
                                             if (value_i.StartsWith("float") && value_i.Contains("(")
                                                 && fr_iLine.Contains(")")
@@ -348,27 +348,27 @@ new FrameworkPropertyMetadata(Color.FromArgb(255, 215, 214, 211)));
                                                 string x = value_i.Split('(')[1];
 
                                                 x = x.Split(')')[0];
-                                                sa = x.Split(',');
+                                                values = x.Split(',');
                                             }
                                             else
                                             {
-                                                sa = new string[] { value_i };
+                                                values = new string[] { value_i };
                                             }
 
-                                            if (sa.Length > 1)
+                                            if (values.Length > 1)
                                             {
-                                                value_i = "float" + sa.Length + "(";
+                                                value_i = "float" + values.Length + "(";
                                             }
                                             else
                                             {
                                                 value_i = "";
                                             }
 
-                                            len = sa.Length;
+                                            len = values.Length;
 
                                             bool limitBroken = false;
 
-                                            foreach (string v in sa)
+                                            foreach (string v in values)
                                             {
                                                 value_i += v;
 
@@ -428,7 +428,7 @@ new FrameworkPropertyMetadata(Color.FromArgb(255, 215, 214, 211)));
                                                 }
                                                 else
                                                 {
-                                                    if (sa.Length > 1)
+                                                    if (values.Length > 1)
                                                     {
                                                         value_i += ")";
                                                     }
@@ -440,8 +440,8 @@ new FrameworkPropertyMetadata(Color.FromArgb(255, 215, 214, 211)));
                                                 break;  // Check next match
                                             }
 
-                                            appendix = fwLine.Split('/')[0];
-                                            fwLine = fwLine.Replace(appendix, "#define " + appendix.Split(' ')[1] + " " + value_i + " ");
+                                            definition = fwLine.Split('/')[0];
+                                            fwLine = fwLine.Replace(definition, "#define " + definition.Split(' ')[1] + " " + value_i + " ");
                                             fw.WriteLine(fwLine);
 
                                             noMatch = false;
