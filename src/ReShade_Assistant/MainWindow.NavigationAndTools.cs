@@ -21,7 +21,7 @@ namespace ReShade_Assistant
     /// <summary>
     /// Interaction logic for MainWindow.xaml
     /// </summary>
-    public partial class MainWindow : Window, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector
+    public partial class MainWindow : Window
     {
         private void coverDockContent()
         {
@@ -145,8 +145,7 @@ namespace ReShade_Assistant
         }
         private void navigation()
         {
-            DockPanel nav = navSource;
-            int index = int.Parse(nav.GetValue(Grid.ColumnProperty).ToString());
+            int index = int.Parse(navSource.GetValue(Grid.ColumnProperty).ToString());
 
             app_profiles_tutorial.Visibility = Visibility.Hidden;
             app_presets_tutorial.Visibility = Visibility.Hidden;
@@ -779,23 +778,23 @@ namespace ReShade_Assistant
 
                 if (Mouse.GetPosition(dock).Y > 2 * dock.ActualHeight / 3)
                 {
-                    if (label_2.Name.Contains(dock_focus.ToString().TrimStart("dock_".ToCharArray())))
+                    if (label_2.Name.Contains(dock_focus.ToString()))
                     {
                         label_2.Opacity = 0.0d;
                     }
-                    if (label_3.Name.Contains(dock_focus.ToString().TrimStart("dock_".ToCharArray())))
+                    if (label_3.Name.Contains(dock_focus.ToString()))
                     {
                         label_3.Opacity = 0.0d;
                     }
-                    if (label_4.Name.Contains(dock_focus.ToString().TrimStart("dock_".ToCharArray())))
+                    if (label_4.Name.Contains(dock_focus.ToString()))
                     {
                         label_4.Opacity = 0.0d;
                     }
-                    if (label_5.Name.Contains(dock_focus.ToString().TrimStart("dock_".ToCharArray())))
+                    if (label_5.Name.Contains(dock_focus.ToString()))
                     {
                         label_5.Opacity = 0.0d;
                     }
-                    if (label_6.Name.Contains(dock_focus.ToString().TrimStart("dock_".ToCharArray())))
+                    if (label_6.Name.Contains(dock_focus.ToString()))
                     {
                         label_6.Opacity = 0.0d;
                     }
@@ -810,11 +809,11 @@ namespace ReShade_Assistant
                         {
                             label_2.Opacity = 1.0d;
                         }
-                        if (label_3.Name.Contains(dock_focus.ToString().TrimStart("dock_".ToCharArray())))
+                        if (label_3.Name.Contains(dock_focus.ToString()))
                         {
                             label_3.Opacity = 1.0d;
                         }
-                        if (label_4.Name.Contains(dock_focus.ToString().TrimStart("dock_".ToCharArray())))
+                        if (label_4.Name.Contains(dock_focus.ToString()))
                         {
                             label_4.Opacity = 1.0d;
                         }

@@ -34,32 +34,32 @@ new FrameworkPropertyMetadata(System.Windows.Media.Color.FromRgb(188, 167, 174))
         public float _s00
         {
             get { return (float)GetValue(s00); }
-            set { SetValue(s00, (object)value); }
+            set { SetValue(s00, value); }
         }
         public System.Windows.Media.Color _c00
         {
             get { return (System.Windows.Media.Color)GetValue(c00); }
-            set { SetValue(c00, (object)value); }
+            set { SetValue(c00, value); }
         }
         public System.Windows.Media.Color _c01
         {
             get { return (System.Windows.Media.Color)GetValue(c01); }
-            set { SetValue(c01, (object)value); }
+            set { SetValue(c01, value); }
         }
         public System.Windows.Media.Color _c02
         {
             get { return (System.Windows.Media.Color)GetValue(c02); }
-            set { SetValue(c02, (object)value); }
+            set { SetValue(c02, value); }
         }
         public System.Windows.Media.Color _c03
         {
             get { return (System.Windows.Media.Color)GetValue(c03); }
-            set { SetValue(c03, (object)value); }
+            set { SetValue(c03, value); }
         }
         public System.Windows.Media.Color _c04
         {
             get { return (System.Windows.Media.Color)GetValue(c04); }
-            set { SetValue(c04, (object)value); }
+            set { SetValue(c04, value); }
         }
 
         public MainWindow()

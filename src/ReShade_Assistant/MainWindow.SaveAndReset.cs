@@ -91,7 +91,7 @@ namespace ReShade_Assistant
                         app_profiles.Items.Add(newAppProfile); app_profiles.SelectedItem = newAppProfile;
                         info_box.Text = "Created application profile \"" + newAppProfile.get_attribute()[5] + "\" successfully in \"" + @".\ReShade\Profiles\" + m + "\\\"" + linkError;
                         if (app_presets.Items.Count > 0) { app_presets.SelectedIndex = 0; }
-                    } else { info_box.Text = "Updated application profile \"" + newAppProfile.get_attribute()[5] + "\" successfully in \"" + @".\ReShade\Profiles\" + m + "\\\"" + linkError; } ;
+                    } else { info_box.Text = "Updated application profile \"" + newAppProfile.get_attribute()[5] + "\" successfully in \"" + @".\ReShade\Profiles\" + m + "\\\"" + linkError; }
                 } catch (Exception e2) { if (state == states.confirm_addProfile) { info_box.Text = "Application profile creation failed due to the following error: " + e2.Message; } else { info_box.Text = "Application profile update failed due to the following error: " + e2.Message; } }
                 stateChanger(states.idle); return;
             }
@@ -180,18 +180,18 @@ namespace ReShade_Assistant
                             shaderWriteOut.WriteLine(); addToWrite = shaderWriteOut.ToString();
                         }
                         if (testSuite == suiteNow) { currentSource += addToWrite; }
-                        else { if (currentSource.Length > 0 && File.ReadAllText(presetLocation + "\\Shaders_by_" + suiteNow + ".cfg", Encoding.ASCII).CompareTo(currentSource.ToString()) != 0)
-                            { File.WriteAllText(presetLocation + "\\Shaders_by_" + suiteNow + ".cfg", currentSource.ToString(), Encoding.ASCII); } currentSource = addToWrite; suiteNow = testSuite; }
+                        else { if (currentSource.Length > 0 && File.ReadAllText(presetLocation + "\\Shaders_by_" + suiteNow + ".cfg", Encoding.ASCII).CompareTo(currentSource) != 0)
+                            { File.WriteAllText(presetLocation + "\\Shaders_by_" + suiteNow + ".cfg", currentSource, Encoding.ASCII); } currentSource = addToWrite; suiteNow = testSuite; }
                     }
-                    if (suiteNow.Length > 0 && File.ReadAllText(presetLocation + "\\Shaders_by_" + suiteNow + ".cfg", Encoding.ASCII).CompareTo(currentSource.ToString()) != 0)
-                    { File.WriteAllText(presetLocation + "\\Shaders_by_" + suiteNow + ".cfg", currentSource.ToString(), Encoding.ASCII); }
+                    if (suiteNow.Length > 0 && File.ReadAllText(presetLocation + "\\Shaders_by_" + suiteNow + ".cfg", Encoding.ASCII).CompareTo(currentSource) != 0)
+                    { File.WriteAllText(presetLocation + "\\Shaders_by_" + suiteNow + ".cfg", currentSource, Encoding.ASCII); }
                     save.Content = "Save"; stateChanger(states.idle); info_box.Text = "Saved applied configuration changes to the selected preset";
                 }
                 catch (Exception e3) { info_box.Text = "Configuration could not be saved due to the following error: " + e3; } } }
 
         private void write_to_global()
         {
-            using (StringWriter globalWriteOut = new StringWriter()) { string globTest = globalSettings.GetSuite(), globName = globalSettings.GetName();
+            using (StringWriter globalWriteOut = new StringWriter()) { string globName = globalSettings.GetName();
                 string selectedProfile = "Default";
                 if (app_profiles.SelectedItem != null) { selectedProfile = (app_profiles.SelectedItem as AppProfile).get_attribute()[1]; }
                 string selectedPreset = "Default"; if (app_presets.SelectedItem != null) { selectedPreset = (app_presets.SelectedItem as ListViewItem).Content.ToString(); }
@@ -210,7 +210,6 @@ namespace ReShade_Assistant
                     globalWriteOut.WriteLine("#define " + sv.Name + " " + sv.Value + " //[" + sv.Range + "] //-" + sv.Comment);
                 }
                 globalWriteOut.WriteLine();
-                globalWriteOut.ToString();
                 if (File.Exists(@".\ReShade\Profiles\" + selectedProfile + "\\Global.cfg"))
                 {
                     if (File.ReadAllText(@".\ReShade\Profiles\" + selectedProfile + "\\Global.cfg", Encoding.ASCII).CompareTo(globalWriteOut.ToString()) != 0)

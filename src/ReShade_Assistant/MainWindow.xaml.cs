@@ -505,7 +505,7 @@ namespace ReShade_Assistant
         }
         #endregion Events
 
-        #region Testing
+        #region Navigation
         //Executes interactive panel switching, puts panels in/out of focus 
         //and changes navigation links
         private void dockPosChange(List<DockPanel> dockList, int posChange)
@@ -801,7 +801,7 @@ namespace ReShade_Assistant
                 { 
                     preset_update_Click(sender, e);
                 }
-                else if (dock_focus == 3 && app_profiles.SelectedItem != null && ((AppProfile)app_profiles.SelectedItem).get_attribute()[1].ToString().CompareTo("Default") != 0)
+                else if (dock_focus == 3 && app_profiles.SelectedItem != null && ((AppProfile)app_profiles.SelectedItem).get_attribute()[1].CompareTo("Default") != 0)
                 { 
                     profile_update_Click(sender, e);
                 }
@@ -851,11 +851,11 @@ namespace ReShade_Assistant
             else { navSet = true; clickBlock = true; navTimer.Start(); }
         }
 
-        //Global mousemove event relaying y_position of mouse.
+        //Global mousemove event
         private void Global_MouseMove(object sender, MouseEventArgs e)
         {
             navBlock = true;
         }
-        #endregion Testing
+        #endregion Navigation
     }
 }

@@ -163,10 +163,10 @@ new FrameworkPropertyMetadata(Color.FromArgb(255, 215, 214, 211)));
                     transMeta.outFileName = System.IO.Path.GetFileName(of.FileName);
                     transMeta.tempFullPath = System.IO.Path.GetDirectoryName(of.FileName) + "\\TransMod.temp";
                     transMeta.tempFileName = "TransMod.temp";
-                    transMeta.bakFullPath = System.IO.Path.GetDirectoryName(of.FileName) + "\\" + System.IO.Path.GetFileNameWithoutExtension(of.FileName) + ".bak"; ;
+                    transMeta.bakFullPath = System.IO.Path.GetDirectoryName(of.FileName) + "\\" + System.IO.Path.GetFileNameWithoutExtension(of.FileName) + ".bak";
                     transMeta.bakFileName = System.IO.Path.GetFileNameWithoutExtension(of.FileName) + ".bak";
 
-                    lOutputFile.Text = transMeta.outFileName.ToString() + " ✓";
+                    lOutputFile.Text = transMeta.outFileName + " ✓";
                     lOutputFile.TextDecorations = System.Windows.TextDecorations.Underline;
 
                     bTransfer.Content = "Transfer";
@@ -180,7 +180,7 @@ new FrameworkPropertyMetadata(Color.FromArgb(255, 215, 214, 211)));
             {
                 if ((bool)cBackup.IsChecked)
                 {
-                    lBackupFile.Text = transMeta.bakFileName.ToString() + " ✓";
+                    lBackupFile.Text = transMeta.bakFileName + " ✓";
                     lBackupFile.TextDecorations = System.Windows.TextDecorations.Underline;
                 }
 
@@ -331,10 +331,8 @@ new FrameworkPropertyMetadata(Color.FromArgb(255, 215, 214, 211)));
                                         {
                                             string value_i = fr_iLine.Split(' ')[2];
 
-                                            value_i.Replace(" ", "");
-
                                             string[] values;
-                                            int len, srclen;
+                                            int len;
                                             string definition;
 
                                             if (value_i.StartsWith("float") && value_i.Contains("(")
